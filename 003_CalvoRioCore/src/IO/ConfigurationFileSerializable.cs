@@ -1,0 +1,11 @@
+using System;
+
+namespace CalvoRio.Core.IO
+{
+    /// <summary>
+    /// Attribute with no members, usable as a marker.
+    /// </summary>
+    public sealed class ConfigurationFileSerializable : Attribute
+    {
+    }
+}
