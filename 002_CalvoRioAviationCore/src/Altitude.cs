@@ -46,9 +46,9 @@ namespace CalvoRio.Aviation.Core
 		/// The prefix argument is ignored and null is passed down, so no label and no closing
 		/// period are written.
 		/// </summary>
-		public new void ToReadableFeet(StringBuilder builder, bool includeMetricSystem = true, string prefix = "Altitude", bool addPlusSign = false)
+		public new void ToReadableFeet(StringBuilder builder, bool includeMetricSystem = true, string prefix = "Altitude", bool addPlusSign = false, bool round = true)
 		{
-			base.ToReadableFeet(builder, includeMetricSystem, null, addPlusSign);
+			base.ToReadableFeet(builder, includeMetricSystem, null, addPlusSign, round);
 		}
 
 		public new void ToReadableMiles(StringBuilder builder, bool includeMetricSystem = true, string prefix = "Altitude", bool addPlusSign = false)

@@ -110,7 +110,7 @@ namespace CalvoRio.Aviation.Core
                     break;
 
                 case UnitsOfMeasurement.PressureMillibarsForAltimeterSetting:
-                    results = PressureUnits.InchesOfMercuryForAltimeterSetting;
+                    results = PressureUnits.MillibarsForAltimeterSetting;
                     break;
 
                 case UnitsOfMeasurement.PressurePoundsPerSquareInch:

@@ -100,15 +100,26 @@ namespace CalvoRio.Aviation.Core
 			var φdeg = φ.RadiansToDegrees();
 
 			// Acos gives only 0 to 180 degrees, so the sign of the longitude difference picks
-			// which side of north the courses fall on.
-			if ((λ1 - λ2) >= 0 && (λ1 - λ2) <= PI) // formulas from https://wiki.flightgear.org/Great-circle_navigation
+			// which side of north the courses fall on; the difference is wrapped into (-π, π] so
+			// routes across the 180° meridian take the right side.
+			var Δλ = λ1 - λ2;
+			if (Δλ > PI)
+			{
+				Δλ -= 2 * PI;
+			}
+			else if (Δλ <= -PI)
+			{
+				Δλ += 2 * PI;
+			}
+
+			if (Δλ >= 0 && Δλ <= PI) // formulas from https://wiki.flightgear.org/Great-circle_navigation
 			{
 				ψdeg = 360.0d - ψdeg;
 				φdeg = 180.0d + φdeg;
 
 				// When the points share a meridian, the general formulas divide by nearly zero, so
 				// the course is set straight to due north or due south.
-				if ((λ1 - λ2).AreClose(0.0d, 0.0000000001d)) // 0.0000000001 appears to be a good break point when these are zero
+				if (Δλ.AreClose(0.0d, 0.0000000001d)) // 0.0000000001 appears to be a good break point when these are zero
 				{
 					if (φ2 >= φ1)
 					{

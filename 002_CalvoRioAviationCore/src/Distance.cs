@@ -336,7 +336,11 @@ namespace CalvoRio.Aviation.Core
 			}
 		}
 
-		public void ToReadableFeet(StringBuilder builder, bool includeMetricSystem = true, string prefix = "Visibility", bool addPlusSign = false)
+		/// <summary>
+		/// Reported values pass round false and computed ones keep the default; both are written
+		/// in whole feet.
+		/// </summary>
+		public void ToReadableFeet(StringBuilder builder, bool includeMetricSystem = true, string prefix = "Visibility", bool addPlusSign = false, bool round = true)
 		{
 			builder.ToReadable(prefix);
 			builder.ToReadable(Disposition, true);

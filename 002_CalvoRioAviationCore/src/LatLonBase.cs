@@ -80,22 +80,13 @@ namespace CalvoRio.Aviation.Core
 			// The hemisphere letter comes from the sign; the digits below use the absolute value.
 			string direction = IsLatitude ? (rv < 0 ? "S" : "N") : (rv < 0 ? "W" : "E");
 
-			rv = Abs(rv);
+			// Seconds must be written as whole numbers, so the total is rounded to the nearest
+			// second first; 60 seconds then carry into the minutes and 60 minutes into the degrees.
+			rv = Round(Abs(rv) * 3600);
 
-			// Retrieve the degree portion.
-			var degrees = Floor(rv);
-			rv -= degrees;
-			rv *= 60;
-
-			// Retrieve and remove the minutes portion of the whole
-			var minutes = Floor(rv);
-			rv -= minutes;
-			rv *= 60;
-
-			// Retrieve the seconds portion.  Since decimal minutes are not allowed
-			// and seconds must be written as whole numbers we will round
-			// to the nearest second.
-			var seconds = Round(rv);
+			var degrees = Floor(rv / 3600);
+			var minutes = Floor(rv % 3600 / 60);
+			var seconds = rv % 60;
 
 			return string.Format("{0}{1}{2:00}{3}{4:00}{5}", new object[] {
 													degrees,

@@ -31,8 +31,8 @@ namespace CalvoRio.Aviation.Core
     public void Clean()
     {
       // Puts the range in order so Visibility is always the lower end, for example 2400 and 1400
-      // become 1400 and 2400.
-      if (Visibility2.Feet < Visibility.Feet)
+      // become 1400 and 2400; a zero Visibility2 (no range) is left alone.
+      if (Visibility2.Feet > 0 && Visibility2.Feet < Visibility.Feet)
       {
         var temp = Visibility.Feet;
         Visibility.Feet = Visibility2.Feet;
@@ -279,12 +279,12 @@ namespace CalvoRio.Aviation.Core
       builder.ToReadable(IsVisibilityVariable ? "variable" : "a", false);
       builder.ToReadable("visibility", false);
       builder.ToReadable(IsVisibilityVariable ? "ranging from" : "of", false);
-      Visibility.ToReadableFeet(builder, includeMetricSystem, round: false);
+      Visibility.ToReadableFeet(builder, includeMetricSystem, null, round: false);
 
       if (IsVisibilityVariable)
       {
         builder.ToReadable("to", false);
-        Visibility2.ToReadableFeet(builder, includeMetricSystem, round: false);
+        Visibility2.ToReadableFeet(builder, includeMetricSystem, null, round: false);
       }
 
       switch (VisualRangeTrend)
@@ -311,9 +311,9 @@ namespace CalvoRio.Aviation.Core
 
       Action<Distance> addDistance = vis =>
       {
-        if (vis.Disposition != DistanceDispositions.Exactly)
+        if (vis.Disposition != DistanceDispositions.Unknown)
         {
-          // Any disposition other than Exactly or GreaterThan is written as "M".
+          // A bound is written as "P" for GreaterThan and "M" for LessThan; a plain value has no prefix.
           builder.Append(vis.Disposition == DistanceDispositions.GreaterThan ? 'P' : 'M');
         }
         // Feet are padded to four digits, so 600 is written as "0600".

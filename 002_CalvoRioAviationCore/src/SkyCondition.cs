@@ -221,12 +221,11 @@ namespace CalvoRio.Aviation.Core
       // ones, produce the coverage code alone.
       switch (CloudCoverage)
       {
-        case CloudCoverages.BrokenUpperLayer:
-        case CloudCoverages.ScatteredLowerLayer:
-        case CloudCoverages.OvercastThin:
+        case CloudCoverages.Few:
+        case CloudCoverages.Scattered:
         case CloudCoverages.Broken:
         case CloudCoverages.Overcast:
-        case CloudCoverages.VerticalVisibility:
+        case CloudCoverages.Obscured:
           // The base is turned back into hundreds of feet and padded to three digits, so 2500 feet
           // is written as "025".
           result.Append((CloudBase.Feet * .01).ToWhole(3));

@@ -207,6 +207,7 @@ namespace CalvoRio.Aviation.Core
                         }
 
                     case "KPH":
+                    case "KMH":
                         {
                             KilometersPerHour = speed;
                             return true;

@@ -105,7 +105,7 @@ namespace CalvoRio.Aviation.Core
             // separately by the M prefix.
             var digits = Math.Abs(celcius).ToWhole(2);
 
-            return (celcius < 0.5) ? $"M{digits}" : digits;
+            return (celcius < 0) ? $"M{digits}" : digits;
         }
 
         /// <summary>

@@ -52,11 +52,12 @@ namespace CalvoRio.Aviation.Core
     /// <summary> Returns a hash code.</summary>
     public override int GetHashCode() => base.GetHashCode();
 
-    /// <summary> Returns true if the descriptor, precipitation, and modifier are all valid values </summary>
+    /// <summary> Returns true if any of the descriptor, precipitation, obscuration or other weather is known </summary>
     public bool IsValid =>
-      PrecipitationDescriptor != PrecipitationDescriptors.Unknown &&
-      PrecipitationModifier != PrecipitationModifiers.Unknown &&
-      PrecipitationType != PrecipitationTypes.Unknown;
+      PrecipitationDescriptor != PrecipitationDescriptors.Unknown ||
+      PrecipitationType != PrecipitationTypes.Unknown ||
+      VisibilityObscuration != VisibilityObscurations.Unknown ||
+      Other != WeatherOthers.Unknown;
 
     /// <summary>Additional significant weather</summary>
     public WeatherOthers Other { get; set; }

@@ -1,5 +1,6 @@
 using System;
 using System.Text;
+using CalvoRio.Core.Extensions;
 
 namespace CalvoRio.Aviation.Core
 {
@@ -141,9 +142,12 @@ namespace CalvoRio.Aviation.Core
     /// </summary>
     public void Normalize()
     {
-      // Clean up all of the calm winds.
+      // Clean up all of the calm winds; a calm wind has no direction either.
       if (IsSpeedCalm)
+      {
         GustSpeed = Speed = null;
+        Direction = Direction2 = null;
+      }
       else if (IsGustCalm) GustSpeed = null;
       // Clean up speed and gust speed.
       if (GustSpeed != null && Speed != null)
@@ -208,9 +212,12 @@ namespace CalvoRio.Aviation.Core
       // Results go into a scratch wind first, so this object is only changed when the whole token
       // parses.
       Wind wind = new Wind();
-      // Six digits around a V form a direction range, e.g. 290V110 gives 290 and 110.
+      // Six digits around a V form a direction range, e.g. 290V110 gives 290 and 110; the speed
+      // and gust of the wind group before it are kept.
       if (letters == "V" && numbers.Length == 6)
       {
+        wind.Speed = Speed;
+        wind.GustSpeed = GustSpeed;
         wind.Direction = new Direction(ushort.Parse(numbers.Substring(0, 3)));
         wind.Direction2 = new Direction(ushort.Parse(numbers.Substring(3)));
       }
@@ -295,6 +302,8 @@ namespace CalvoRio.Aviation.Core
         builder.ToReadable($"variable to {speedBuilder}", false);
       else if (Direction != null && Direction2 != null && Speed == null && GustSpeed == null)
         builder.ToReadable($"variable from {Direction.ToString10(true)} to {Direction2.ToString10(true)} degrees", false);
+      else if (Direction != null && Direction2 != null && Speed != null)
+        builder.ToReadable($"variable from {Direction.ToString10(true)} to {Direction2.ToString10(true)} degrees at {speedBuilder}" + (GustSpeed != null ? $" gusting to {gustSpeedBuilder}" : ""), false);
       else
         builder.ToReadable("calm", false);
       builder.Append('.');
@@ -321,6 +330,12 @@ namespace CalvoRio.Aviation.Core
       else if (Direction != null && Direction2 != null && Speed == null && GustSpeed == null)
       {
         result = Direction.ToString10(false) + 'V' + Direction2.ToString10(false);
+        hasDirection = false;
+      }
+      else if (Direction != null && Direction2 != null && Speed != null)
+      {
+        // A range with a speed is written as a variable wind followed by the range, e.g. VRB15KT 210V270.
+        result = new Wind { Speed = Speed, GustSpeed = GustSpeed } + " " + new Wind { Direction = Direction, Direction2 = Direction2 };
         hasDirection = false;
       }
       else if (Direction == null && Direction2 == null && Speed == null && GustSpeed == null)

@@ -14,7 +14,7 @@ namespace CalvoRio.Core
 		/// Converts feet to kilometers.
 		/// </summary>
 		/// <param name="feet">The feet.</param>
-		public static double FeetToKilometers(double feet)
+		public static double FeetToKilometers(this double feet)
 		{
 			// Example: 1000 ft * 3.048e-4 = 0.3048 km.
 			return feet * 3.048e-4;
@@ -24,7 +24,7 @@ namespace CalvoRio.Core
 		/// Converts feet to meters.
 		/// </summary>
 		/// <param name="feet">The feet.</param>
-		public static double FeetToMeters(double feet)
+		public static double FeetToMeters(this double feet)
 		{
 			// One foot is exactly 0.3048 m.
 			return feet * 3.048e-1;
@@ -34,7 +34,7 @@ namespace CalvoRio.Core
 		/// Converts feet to miles.
 		/// </summary>
 		/// <param name="feet">The feet.</param>
-		public static double FeetToMiles(double feet)
+		public static double FeetToMiles(this double feet)
 		{
 			// Example: 5280 ft * 0.00018939394 ≈ 1 mile.
 			return feet * .00018939394;
@@ -44,7 +44,7 @@ namespace CalvoRio.Core
 		/// Converts feet to nautical miles.
 		/// </summary>
 		/// <param name="feet">The feet.</param>
-		public static double FeetToNauticalMiles(double feet)
+		public static double FeetToNauticalMiles(this double feet)
 		{
 			// Example: 6076.1155 ft * 1.64579e-4 ≈ 1 nautical mile, the inverse of
 			// NauticalMilesToFeet.
@@ -55,7 +55,7 @@ namespace CalvoRio.Core
 		/// Converts kilometers to feet.
 		/// </summary>
 		/// <param name="kilometers">The kilometers.</param>
-		public static double KilometersToFeet(double kilometers)
+		public static double KilometersToFeet(this double kilometers)
 		{
 			// This is the inverse of FeetToKilometers: 1 km ≈ 3280.84 ft.
 			return kilometers * 3280.8399;
@@ -74,7 +74,7 @@ namespace CalvoRio.Core
 		/// Converts meters to feet.
 		/// </summary>
 		/// <param name="meters">The meters.</param>
-		public static double MetersToFeet(double meters)
+		public static double MetersToFeet(this double meters)
 		{
 			// Example: 100 m * 3.280839895 ≈ 328.08 ft.
 			return meters * 3.280839895;
@@ -93,7 +93,7 @@ namespace CalvoRio.Core
 		/// Converts miles to feet.
 		/// </summary>
 		/// <param name="miles">The miles.</param>
-		public static double MilesToFeet(double miles)
+		public static double MilesToFeet(this double miles)
 		{
 			return miles * 5280;
 		}
@@ -103,7 +103,7 @@ namespace CalvoRio.Core
 		/// </summary>
 		/// <param name="miles">The miles.</param>
 		public static double NauticalMilesToFeet(
-			double miles)
+			this double miles)
 		{
 			// One nautical mile is 1852 m, which is about 6076.1155 ft.
 			return miles * 6076.1155;
@@ -118,7 +118,7 @@ namespace CalvoRio.Core
 		/// Converts gallons to liters.
 		/// </summary>
 		/// <param name="gallons">The gallons.</param>
-		public static double GallonsToLiters(double gallons)
+		public static double GallonsToLiters(this double gallons)
 		{
 			// These are US gallons; LitersToGallons uses the rounded inverse.
 			return gallons * 3.78541;
@@ -128,7 +128,7 @@ namespace CalvoRio.Core
 		/// Converts liters to gallons.
 		/// </summary>
 		/// <param name="liters">The liters.</param>
-		public static double LitersToGallons(double liters)
+		public static double LitersToGallons(this double liters)
 		{
 			// Example: 3.78541 L * 0.264172 ≈ 1 gallon.
 			return liters * 0.264172;
@@ -270,7 +270,7 @@ namespace CalvoRio.Core
 		/// Converts degrees to radians.
 		/// </summary>
 		/// <param name="d">The d.</param>
-		public static double DegreesToRadians(double d)
+		public static double DegreesToRadians(this double d)
 		{
 			// The factor is π/180.
 			return 0.017453292519943295 * d;
@@ -292,7 +292,7 @@ namespace CalvoRio.Core
 		/// </summary>
 		/// <param name="degrees">The degrees.</param>
 		/// <param name="roundToZeroGreaterThan">Round to zero greater than whole number.</param>
-		public static double NormalizeDegrees(double degrees, double roundToZeroGreaterThan = 359.9)
+		public static double NormalizeDegrees(this double degrees, double roundToZeroGreaterThan = 359.9)
 		{
 			// convert angle to appropriate value
 			if (degrees > 360)
@@ -348,7 +348,7 @@ namespace CalvoRio.Core
 		/// Converts radians to degrees.
 		/// </summary>
 		/// <param name="d">The d.</param>
-		public static double RadiansToDegrees(double d)
+		public static double RadiansToDegrees(this double d)
 		{
 			// The factor is 180/π.
 			return 57.29577951308232 * d;
@@ -497,7 +497,7 @@ namespace CalvoRio.Core
 		/// Converts Celcius to Fahrenheit.
 		/// </summary>
 		/// <param name="temp">The temp.</param>
-		public static double CelciusToFahrenheit(double temp)
+		public static double CelciusToFahrenheit(this double temp)
 		{
 			// Example: 100 °C * 1.8 + 32 = 212 °F.
 			return temp * 1.8 + 32.0;

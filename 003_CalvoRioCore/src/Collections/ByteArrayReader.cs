@@ -44,9 +44,9 @@ namespace CalvoRio.Core.Collections
 
             set
             {
-                // The position must be an existing index, so an empty array cannot be wrapped and
-                // a position equal to the length is rejected.
-                if ((value < 0) || (value > (this.Array.Length - 1)))
+                // A position equal to the length is allowed: it is where a read ending on the last
+                // byte leaves the reader.
+                if ((value < 0) || (value > this.Array.Length))
                 {
                     throw new IndexOutOfRangeException("position");
                 }
@@ -55,10 +55,6 @@ namespace CalvoRio.Core.Collections
             }
         }
 
-        /// <summary>
-        /// Reading the final byte advances the position past the end, which the setter rejects, so
-        /// the last byte of the array cannot be read this way.
-        /// </summary>
         public byte ReadByte()
         {
             return this.Array[this.Position++];
@@ -75,8 +71,6 @@ namespace CalvoRio.Core.Collections
         public int ReadInt()
         {
             var result = this.Array.GetInt(this.Position);
-            // For example, at position 6 in a 10-byte array this moves to 10, which the setter
-            // refuses, so a value ending on the last byte throws after it is read.
             this.Position += 4;
             return result;
         }

@@ -79,7 +79,7 @@ namespace CalvoRio.Core.Collections
 
                         if (key != null)
                         {
-                            this.Add(new NameValueString(key, value ?? string.Empty));
+                            this.Add(new NameValue<string>(key, value ?? string.Empty));
                         }
                     }
                 }

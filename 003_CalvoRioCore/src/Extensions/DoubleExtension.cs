@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 
 namespace CalvoRio.Core.Extensions
 {
@@ -89,14 +90,16 @@ namespace CalvoRio.Core.Extensions
                 string format = "0." + new string('0', Convert.ToInt32(maxDecimalPlaces));
                 result = value.ToString(format);
             }
+            // The point is the current culture's decimal separator, which the formats above use.
+            string point = NumberFormatInfo.CurrentInfo.NumberDecimalSeparator;
             // Drops the leading zero, so 0.25 is returned as ".25".
-            if (result.StartsWith("0."))
+            if (result.StartsWith("0" + point))
             {
                 result = result.Substring(1);
             }
             // Trailing zeros are removed only when a decimal point is present, so "100" keeps its
             // zeros while "1.500" becomes "1.5".
-            if (result != "0" && result.IndexOf('.') != -1)
+            if (result != "0" && result.IndexOf(point, StringComparison.Ordinal) != -1)
             {
                 while (result.EndsWith("0"))
                 {
@@ -104,9 +107,9 @@ namespace CalvoRio.Core.Extensions
                 }
             }
             // A value like "3.000" becomes "3." after trimming and the bare point is removed here.
-            if (result.EndsWith("."))
+            if (result.EndsWith(point, StringComparison.Ordinal))
             {
-                result = result.Substring(0, result.Length - 1);
+                result = result.Substring(0, result.Length - point.Length);
             }
             if (result.Length == 0)
             {

@@ -33,9 +33,6 @@ namespace CalvoRio.Core.Extensions
                         throw new ArgumentOutOfRangeException("index");
                     }
                 }
-                // Many enumerators, including iterator blocks, throw NotSupportedException from
-                // Reset.
-                enumerator.Reset();
             }
             if (!found)
             {
@@ -61,7 +58,6 @@ namespace CalvoRio.Core.Extensions
                 {
                     count++;
                 }
-                enumerator.Reset();
             }
             return count;
         }

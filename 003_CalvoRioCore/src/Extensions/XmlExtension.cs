@@ -12,10 +12,10 @@ namespace CalvoRio.Core.Extensions
     public static class XmlExtension
     {
         /// <summary>
-        /// An empty namespace set passed to Serialize keeps the default xsi and xsd declarations
-        /// off the root element.
+        /// A set holding only the empty namespace; passed to Serialize it keeps the default xsi and
+        /// xsd declarations off the root element.
         /// </summary>
-        public static XmlSerializerNamespaces XmlNullNamespaces { get; } = new XmlSerializerNamespaces();
+        public static XmlSerializerNamespaces XmlNullNamespaces { get; } = new XmlSerializerNamespaces(new[] { XmlQualifiedName.Empty });
 
         /// <summary>
         /// Output is compact with no XML declaration, so serialized text can be embedded or

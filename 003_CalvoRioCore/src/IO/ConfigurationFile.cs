@@ -14,15 +14,9 @@ namespace CalvoRio.Core.IO
     {
         #region Constructors
 
-        /// <summary>
-        /// FileExtension and FileFilter are reset to null so their getters fall back to the "conf"
-        /// defaults rather than the "txt" values FileBase assigned.
-        /// </summary>
         public ConfigurationFile()
             : this((string)null)
         {
-            FileExtension = null;
-            FileFilter = null;
         }
 
         #endregion
@@ -43,8 +37,6 @@ namespace CalvoRio.Core.IO
         public ConfigurationFile(FileLocations fileLocation)
             : base(fileLocation)
         {
-            FileExtension = null;
-            FileFilter = null;
         }
 
         #endregion

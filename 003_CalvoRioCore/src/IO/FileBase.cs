@@ -17,8 +17,6 @@ namespace CalvoRio.Core.IO
 
         public FileBase()
         {
-            FileExtension = DefaultFileExtensionConst;
-            FileFilter = DefaultFileFilterConst;
             FileLocation = FileLocations.UserDataDirectory;
         }
 
@@ -88,7 +86,7 @@ namespace CalvoRio.Core.IO
                         // GetApplicationFileName(false).
                         var s = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
                         if (StringExtension.StringOrNull(ref s) && Directory.Exists(s))
-                            _fileName = Path.Combine(s, AlternateFileName ?? Utility.GetApplicationFileName());
+                            _fileName = Path.Combine(s, AlternateFileName ?? Utility.GetApplicationFileName(true));
                     }
 
                     if (_fileName == null)

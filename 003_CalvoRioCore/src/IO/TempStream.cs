@@ -693,6 +693,9 @@ namespace CalvoRio.Core.IO
 
                 if (count > 0)
                 {
+                    // Reads, Reset and the Stream getter move the position, so seek to the end.
+                    _stream.Position = _stream.Length;
+
                     // Check the disk usage for the memory stream
                     if (_stream.Position + count > MaxMemoryBytes)
                         ConvertToFileStream();

@@ -26,7 +26,7 @@ namespace CalvoRio.Core.Networking
 		public static bool CheckPort(ushort port, bool throwException = true, bool allowZero = false)
 		{
 			int intPort = Utility.SafeInt(port);
-			int minPort = allowZero ? 0 : IPEndPoint.MinPort;
+			int minPort = allowZero ? 0 : 1;
 			bool result = intPort >= minPort && intPort <= IPEndPoint.MaxPort;
 			if (!result && throwException)
 			{

@@ -23,9 +23,9 @@ namespace CalvoRio.Core.Networking
 		#region Properties
 
 		/// <summary>
-		/// The base Uri of the website...
+		/// The base Uri of the website, ending in '/'; the "UpdateServerUri" appSetting points it at another host.
 		/// </summary>
-		public static Uri BaseUri { get; } = new Uri("http://calvorio.example/", UriKind.Absolute);
+		public static Uri BaseUri { get; } = new Uri(Utility.GetConfigurationString("UpdateServerUri", "http://calvorio.example/"), UriKind.Absolute);
 
 		/// <summary>
 		/// The Uri of the software folder on the website...
@@ -296,7 +296,7 @@ namespace CalvoRio.Core.Networking
 		/// <param name="timeoutMs">The optional WebRequest Timeout value in Milliseconds.</param>
 		/// <returns>The document element or null on error or if the web server returned a status result
 		/// that is not HttpStatusCode.OK.</returns>
-		public static XmlElement GetXml(Uri uri, StringDictionary postParameters = null, string hostName = null, uint timeoutMs = 0)
+		public static XmlElement GetXml(this Uri uri, StringDictionary postParameters = null, string hostName = null, uint timeoutMs = 0)
 		{
 			var x = new XmlDocument();
 			// LoadXml throws on malformed content; it is not turned into a null result.

@@ -38,6 +38,7 @@ namespace CalvoRio.Core.Patterns
                 OnValueChanged(oldValue);
                 ValueChanged?.Invoke(this, oldValue);
             };
+            ValueObject.IsDirtyChanged += notUsed => OnIsDirtyChanged();
         }
 
         public NameValue(NameValue<T> source) : this(source.Name, source.Value, source.NameValidator, source.ValueObject.ValueValidator)

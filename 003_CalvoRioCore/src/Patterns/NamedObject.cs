@@ -35,6 +35,7 @@ namespace CalvoRio.Core.Patterns
                 OnNamedChanged(oldValue);
                 NameChanged?.Invoke(this, oldValue);
             };
+            NameObject.IsDirtyChanged += notUsed => OnIsDirtyChanged();
         }
 
         public NamedObject(NamedObject source) : this(source.Name, source.NameValidator)
@@ -52,10 +53,18 @@ namespace CalvoRio.Core.Patterns
             set => NameObject.IsDirty = value;
         }
 
-        public event Action<IDirtyObject> IsDirtyChanged
+        /// <summary>
+        /// Raised with this object as sender when IsDirty changes, whichever part changed it.
+        /// </summary>
+        public event Action<IDirtyObject> IsDirtyChanged;
+        private bool _wasDirty;
+
+        protected void OnIsDirtyChanged()
         {
-            add => NameObject.IsDirtyChanged += value;
-            remove => NameObject.IsDirtyChanged -= value;
+            if (Utility.SetValue(ref _wasDirty, IsDirty))
+            {
+                IsDirtyChanged?.Invoke(this);
+            }
         }
 
         public virtual bool IsReadOnly => NameObject.IsReadOnly;

@@ -1,0 +1,18 @@
+// Stand-in for the maker's drawing library, written from its callers in 001 and 004.
+
+using System;
+
+namespace CalvoRio.Drawing.Shapes
+{
+    /// <summary>
+    /// How a shape type behaves in a designer.
+    /// </summary>
+    [Flags]
+    public enum ShapeControlOptions : int
+    {
+        None = 0,
+
+        /// <summary>Resizing by one edge keeps the aspect ratio.</summary>
+        KeepAspect = 1,
+    }
+}
