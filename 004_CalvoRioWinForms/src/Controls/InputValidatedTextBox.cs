@@ -309,11 +309,11 @@ namespace CalvoRio.WinForms.Controls
             {
                 if (AllowPaste)
                 {
-                    // With leading and trailing white space not allowed, the pasted text is
-                    // trimmed first; null means nothing is left and the native paste is skipped.
+                    // Leading and trailing white space are each trimmed unless allowed; null means
+                    // nothing is left and the native paste is skipped.
                     string pastedText = Clipboard.GetText();
 
-                    StringExtension.StringOrNull(ref pastedText, !AllowLeadingWhiteSpace, !AllowTrailingWhiteSpace);
+                    StringExtension.StringOrNull(ref pastedText, !AllowLeadingWhiteSpace, !AllowTrailingWhiteSpace, false);
                     callBaseMethod = pastedText != null && OnPaste(pastedText);
                 }
                 else

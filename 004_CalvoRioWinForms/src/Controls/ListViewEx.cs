@@ -11,6 +11,18 @@ namespace CalvoRio.WinForms.Controls
     /// </summary>
     public class ListViewEx : ListView
     {
+        /// <summary>
+        /// Sets the values the attributes below declare as defaults, which the designer then
+        /// leaves out of generated code.
+        /// </summary>
+        public ListViewEx()
+        {
+            CausesValidation = false;
+            FullRowSelect    = true;
+            GridLines        = true;
+            View             = View.Details;
+        }
+
         [Browsable(false)]
         [DefaultValue(typeof(bool), "false")]
         [ReadOnly(true)]

@@ -32,7 +32,7 @@ namespace CalvoRio.WinForms.Forms
             _licenseAgreement.Text = fullText;
 
             //Hide donation button for commercial license
-            if (Constants.LicenseType == LicenseTypes.Commercial_License)
+            if (Constants.LicenseType == LicenseTypes.Commercial)
                 _donationButton.Visible = false;
         }
 

@@ -101,7 +101,7 @@ namespace CalvoRio.WinForms.Forms
 		}
 
 		public Control FindControlAtPoint( Point pos ) {
-			return Bounds.Contains( pos ) ? FindControlAtPoint( this, pos ) : null;
+			return ClientRectangle.Contains( pos ) ? FindControlAtPoint( this, pos ) : null;
 		}
 
 		[DefaultValue( typeof( Color ), "Black" )]

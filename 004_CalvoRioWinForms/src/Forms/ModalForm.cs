@@ -55,7 +55,7 @@ namespace CalvoRio.WinForms.Forms
 
 					break;
 				case Keys.Return:
-					if ( ActiveControl == CancelButton )
+					if ( ActiveControl == CancelButtonEx )
 						DialogResult = DialogResult.Cancel;
 					else
 					{

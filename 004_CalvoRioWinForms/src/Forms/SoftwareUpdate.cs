@@ -47,7 +47,7 @@ namespace CalvoRio.WinForms.Forms
 				{
 					SetStatus( Properties.Resources.VerifyingDigitalSignature );
 
-					if ( CalvoRio.Core.Hash.CheckStream( stream, SelectedPackage.Hash, HashTypes.SHA1 ) )
+					if ( CalvoRio.Core.Hash.CheckStream( stream, SelectedPackage.Hash, HashTypes.SHA256 ) )
 					{
 						InstallingFirmware = true;
 
@@ -90,7 +90,7 @@ namespace CalvoRio.WinForms.Forms
 
 				SetStatus( Properties.Resources.VerifyingDigitalSignature );
 
-				if ( !CalvoRio.Core.Hash.CheckFile( _saveFileDialog.FileName, SelectedPackage.Hash, HashTypes.SHA1 ) )
+				if ( !CalvoRio.Core.Hash.CheckFile( _saveFileDialog.FileName, SelectedPackage.Hash, HashTypes.SHA256 ) )
 					throw new CryptographicException( GetDisplayText( Properties.Resources.ErrorFailedDigitalSignature ) );
 			} );
 

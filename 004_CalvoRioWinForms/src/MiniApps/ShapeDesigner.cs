@@ -366,7 +366,7 @@ namespace CalvoRio.WinForms.MiniApps
         FileOpened?.Invoke(this);
       });
       if (e != null) {
-        Form.ShowException(e, Properties.Resources.ErrorSaveShapeDesignFile);
+        Form.ShowException(e, Properties.Resources.ErrorOpenShapeDesignFile);
       }
     }
 

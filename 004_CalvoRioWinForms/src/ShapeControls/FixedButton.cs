@@ -19,11 +19,16 @@ namespace CalvoRio.WinForms.ShapeControls
         protected FixedButton(StandardBitmaps bitmap, string text)
             {
             // The icon and caption are set only at run time, so the designer shows the bare base
-            // button.
+            // button. The base constructor already ran OnSizeChanged before Bitmap was set, so the
+            // icon is fitted here once more.
             if (Constants.IsRunMode)
                 {
                 Bitmap = bitmap;
                 Shape.TextOptions.Text = text;
+                if (Height > 6)
+                    {
+                    Shape.ImageOptions.Image = StandardObjects.GetLargestBitmap(Bitmap, (uint)(Height - 6));
+                    }
                 }
             }
 
