@@ -25,7 +25,7 @@ namespace CalvoRio.Aviation.BuildLog.Domain
         {
             // Both null and zero-length bytes read as null, never as an empty string.
             get => ValueEncoded?.Length > 0 ? Encoding.UTF8.GetString(ValueEncoded) : null;
-            set => ValueEncoded = value.StringOrNull()? Encoding.UTF8.GetBytes(value) : null;
+            set => ValueEncoded = value.CheckNotEmpty(true, false) != null ? Encoding.UTF8.GetBytes(value) : null;
         }
 
         [XmlIgnore]

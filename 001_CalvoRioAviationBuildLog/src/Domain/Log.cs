@@ -193,7 +193,7 @@ namespace CalvoRio.Aviation.BuildLog.Domain {
 			var componentName = entry.TemporaryComponentName;
 			// Cleared before the lookup so the name is used once per save.
 			entry.TemporaryComponentName = null;
-			if(componentName.StringOrNull() == null) {
+			if(componentName.CheckNotEmpty(true, false) == null) {
 				componentName = "N/A";
 			}
 			Component component = null;
@@ -245,7 +245,7 @@ namespace CalvoRio.Aviation.BuildLog.Domain {
 							result = SortByStartTime(e1, e2, e1.BreakSeconds.CompareTo(e2.BreakSeconds));
 						} break;
 						case SortOrders.BreakTimeDescending: {
-							result = SortByStartTime(e2, e1, e2.BreakSeconds.CompareTo(e1.BreakSeconds));
+							result = SortByStartTime(e1, e2, e2.BreakSeconds.CompareTo(e1.BreakSeconds));
 						} break;
 						case SortOrders.ComponentAscending: {
 							result = SortByStartTime(e1, e2, string.Compare(GetComponent(e1.ComponentId).Name, GetComponent(e2.ComponentId).Name, StringComparison.Ordinal));

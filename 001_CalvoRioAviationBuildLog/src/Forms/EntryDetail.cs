@@ -178,7 +178,9 @@ namespace CalvoRio.Aviation.BuildLog.Forms
 		{
 			using (var editor = new PictureDetail(ActivePictureObj, _openFileDialog))
 			{
-				editor.ShowDialog(this);
+				// The thumbnail follows a replaced file.
+				if (editor.ShowDialog(this) == DialogResult.OK)
+					ActivePicture.ImageLocation = ActivePictureObj.FilePath;
 			}
 		}
 
