@@ -6,6 +6,7 @@ using CalvoRio.Core.Networking;
 using CalvoRio.Core.Extensions;
 using System.Net;
 using System;
+using System.Globalization;
 using System.Text;
 
 namespace CalvoRio.Aviation.Core
@@ -20,8 +21,9 @@ namespace CalvoRio.Aviation.Core
     private static readonly Dictionary<string, Station> _cachedStations = new Dictionary<string, Station>();
     /// <summary>
     /// This host supports HTTP only. See https://www.aviationweather.gov/dataserver/news.
+    /// The "AviationWeatherUri" appSetting points it at another host.
     /// </summary>
-    private static readonly Uri _aviationWeatherHost = new UriBuilder("http", "aviationweather.gov").Uri;
+    private static readonly Uri _aviationWeatherHost = new Uri(Utility.GetConfigurationString("AviationWeatherUri", "http://aviationweather.gov/"));
 
     /// <summary>
     /// Fills in city, state, country, position and elevation for stations lacking extended data,
@@ -64,7 +66,7 @@ namespace CalvoRio.Aviation.Core
       {
         // See https://www.aviationweather.gov/dataserver/example?datatype=metar.
         foreach (XmlElement stationElement in MakeAviationWeatherRequest(
-          "stations", "stationString=" + uncachedStations.Keys.ToSeparatedString(), "station_id,site,state,country,latitude,longitude,elevation_m").
+          "stations", "stationString=" + uncachedStations.Keys.ToSeparatedString(","), "station_id,site,state,country,latitude,longitude,elevation_m").
           GetElementsByTagName("Station"))
         {
           Station station;
@@ -73,9 +75,9 @@ namespace CalvoRio.Aviation.Core
             station.City = stationElement.GetChildElementValue("site");
             station.StateId = stationElement.GetChildElementValue("state");
             station.CountryId = stationElement.GetChildElementValue("country");
-            station.LatitudeLongitude.Latitude.Value = stationElement.GetChildElementValue("latitude").ChangeNumericType<double>();
-            station.LatitudeLongitude.Longitude.Value = stationElement.GetChildElementValue("longitude").ChangeNumericType<double>();
-            station.Elevation.Meters = stationElement.GetChildElementValue("elevation_m").ChangeNumericType<double>();
+            station.LatitudeLongitude.Latitude.Value = double.Parse(stationElement.GetChildElementValue("latitude"), CultureInfo.InvariantCulture);
+            station.LatitudeLongitude.Longitude.Value = double.Parse(stationElement.GetChildElementValue("longitude"), CultureInfo.InvariantCulture);
+            station.Elevation.Meters = double.Parse(stationElement.GetChildElementValue("elevation_m"), CultureInfo.InvariantCulture);
           }
         }
       }, false); // Let this fail to be retried again later.
@@ -88,7 +90,8 @@ namespace CalvoRio.Aviation.Core
     }
 
     /// <summary>
-    /// Collects the station of each METAR so all of them are filled with a single batched lookup.
+    /// Collects the station of each METAR so all of them are filled with a single batched lookup;
+    /// the METARs that repeat a station ID are then filled from the entry kept for that ID.
     /// </summary>
     public static void AddStationData(Metars metars)
     {
@@ -96,6 +99,19 @@ namespace CalvoRio.Aviation.Core
       foreach (Metar metar in metars)
         stations.Add(metar.Station);
       AddStationData(stations);
+      foreach (Metar metar in metars)
+      {
+        int index = stations.IndexOf(metar.Station);
+        if (index != -1 && !ReferenceEquals(stations[index], metar.Station))
+        {
+          Station filled = stations[index];
+          metar.Station.City = filled.City;
+          metar.Station.CountryId = filled.CountryId;
+          metar.Station.Elevation = filled.Elevation.Clone();
+          metar.Station.LatitudeLongitude = filled.LatitudeLongitude.Clone();
+          metar.Station.StateId = filled.StateId;
+        }
+      }
     }
 
     /// <summary>
@@ -260,7 +276,7 @@ namespace CalvoRio.Aviation.Core
         string uri = relativeUri;
         if (fieldConstraints != null)
           uri += "&fields=" + fieldConstraints;
-        XmlElement responseElement = new Uri(host, uri).GetXml(null, _aviationWeatherHost.Host);
+        XmlElement responseElement = new Uri(host, uri).GetXml(null, _aviationWeatherHost.Authority);
         string errorMessage = responseElement.GetChildElement("errors", false)?.GetChildElementValue("error", false);
         if (errorMessage != null)
         {
