@@ -423,7 +423,8 @@ namespace CalvoRio.Core.Networking
 			if (maxTimeout < timeout)
 				throw new InvalidOperationException("The maximum timeout must be at least as long as the initial timeout.");
 
-			NetworkUtility.CheckPort(preventLocalLoopbackPort);
+			// 0, the default, means no port is refused.
+			NetworkUtility.CheckPort(preventLocalLoopbackPort, true, true);
 
 			SecureSocket port = null;
 
@@ -936,7 +937,9 @@ namespace CalvoRio.Core.Networking
 
 				foreach (Func<SslStream, X509Certificate, X509Chain, SslPolicyErrors, bool> handler in errorList.GetInvocationList())
 				{
-					if (!handler((SslStream)sender, certificate, chain, sslPolicyErrors))
+					// Mono passes the target host name rather than the SslStream as sender, so
+					// handlers get null there instead of an invalid cast.
+					if (!handler(sender as SslStream, certificate, chain, sslPolicyErrors))
 					{
 						result = false;
 						break;
