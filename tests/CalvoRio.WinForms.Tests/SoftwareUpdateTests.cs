@@ -150,6 +150,8 @@ namespace CalvoRio.WinForms.Tests
                     var messages = Drive(() => Ui.Click(Ui.Find<Control>(about, "checkForUpdatesButton")), saveAs, u =>
                     {
                         rows = Rows(u);
+                        // Mono's dialog otherwise opens its last folder, and hangs when that is gone.
+                        ((FileDialog)Field(u, typeof(SoftwareUpdate), "_saveFileDialog")).InitialDirectory = dir;
                         Ui.Click(Ui.Find<Control>(u, "_downloadButton"));
                     });
                     Assert.Equal("2,True;1,False", rows);

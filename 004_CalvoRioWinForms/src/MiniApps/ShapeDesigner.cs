@@ -258,11 +258,8 @@ namespace CalvoRio.WinForms.MiniApps
       }
 
       _menuExit.Image = (Image)StandardObjects.GetBitmap(StandardBitmaps.Exit);
-      _menuExit.Click += (sender, args) => {
-        if (PromptSaveFile()) {
-          Form.Close();
-        }
-      };
+      // The form's Closing handler asks to save, so asking here too repeated the prompt after No.
+      _menuExit.Click += (sender, args) => { Form.Close(); };
 
       // The Shapes menu copies the designer's default context menu, two levels deep, and gives
       // each copy a status-bar Tag built from its text.
