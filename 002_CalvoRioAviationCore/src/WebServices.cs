@@ -91,27 +91,14 @@ namespace CalvoRio.Aviation.Core
 
     /// <summary>
     /// Collects the station of each METAR so all of them are filled with a single batched lookup;
-    /// the METARs that repeat a station ID are then filled from the entry kept for that ID.
+    /// METARs that repeat a station ID share the entry kept for that ID, so every one is filled.
     /// </summary>
     public static void AddStationData(Metars metars)
     {
       Stations stations = new Stations();
       foreach (Metar metar in metars)
-        stations.Add(metar.Station);
+        metar.Station = stations.Add(metar.Station) ?? metar.Station;
       AddStationData(stations);
-      foreach (Metar metar in metars)
-      {
-        int index = stations.IndexOf(metar.Station);
-        if (index != -1 && !ReferenceEquals(stations[index], metar.Station))
-        {
-          Station filled = stations[index];
-          metar.Station.City = filled.City;
-          metar.Station.CountryId = filled.CountryId;
-          metar.Station.Elevation = filled.Elevation.Clone();
-          metar.Station.LatitudeLongitude = filled.LatitudeLongitude.Clone();
-          metar.Station.StateId = filled.StateId;
-        }
-      }
     }
 
     /// <summary>
