@@ -16,45 +16,32 @@ namespace CalvoRio.Drawing.Extensions
         /// </summary>
         public static Rectangle Align(this Rectangle container, Rectangle r, ContentAlignment alignment)
         {
-            int x;
-            int y;
-
-            switch (alignment)
-            {
-                case ContentAlignment.TopLeft:
-                case ContentAlignment.MiddleLeft:
-                case ContentAlignment.BottomLeft:
-                    x = container.Left;
-                    break;
-                case ContentAlignment.TopRight:
-                case ContentAlignment.MiddleRight:
-                case ContentAlignment.BottomRight:
-                    x = container.Right - r.Width;
-                    break;
-                default:
-                    x = container.Left + (container.Width - r.Width) / 2;
-                    break;
-            }
-
-            switch (alignment)
-            {
-                case ContentAlignment.TopLeft:
-                case ContentAlignment.TopCenter:
-                case ContentAlignment.TopRight:
-                    y = container.Top;
-                    break;
-                case ContentAlignment.BottomLeft:
-                case ContentAlignment.BottomCenter:
-                case ContentAlignment.BottomRight:
-                    y = container.Bottom - r.Height;
-                    break;
-                default:
-                    y = container.Top + (container.Height - r.Height) / 2;
-                    break;
-            }
-
-            return new Rectangle(x, y, r.Width, r.Height);
+            return new Rectangle(
+                Place(Horizontal(alignment), container.Left, container.Width, r.Width),
+                Place(Vertical(alignment), container.Top, container.Height, r.Height),
+                r.Width,
+                r.Height);
         }
+
+        /// <summary>
+        /// The horizontal part of an alignment: Near for the left column, Far for the right one.
+        /// </summary>
+        internal static StringAlignment Horizontal(ContentAlignment alignment) =>
+            Part(alignment, ContentAlignment.TopLeft | ContentAlignment.MiddleLeft | ContentAlignment.BottomLeft,
+                ContentAlignment.TopRight | ContentAlignment.MiddleRight | ContentAlignment.BottomRight);
+
+        /// <summary>
+        /// The vertical part of an alignment: Near for the top row, Far for the bottom one.
+        /// </summary>
+        internal static StringAlignment Vertical(ContentAlignment alignment) =>
+            Part(alignment, ContentAlignment.TopLeft | ContentAlignment.TopCenter | ContentAlignment.TopRight,
+                ContentAlignment.BottomLeft | ContentAlignment.BottomCenter | ContentAlignment.BottomRight);
+
+        private static StringAlignment Part(ContentAlignment alignment, ContentAlignment near, ContentAlignment far) =>
+            (alignment & near) != 0 ? StringAlignment.Near : (alignment & far) != 0 ? StringAlignment.Far : StringAlignment.Center;
+
+        private static int Place(StringAlignment part, int start, int room, int size) =>
+            part == StringAlignment.Near ? start : part == StringAlignment.Far ? start + room - size : start + (room - size) / 2;
 
         /// <summary>
         /// The point in the middle of the rectangle.

@@ -312,8 +312,7 @@ namespace CalvoRio.Drawing.Shapes
                 }
 
                 // A caption beside a left-aligned icon starts to its right.
-                var a = ImageOptions.Alignment;
-                if (a == ContentAlignment.TopLeft || a == ContentAlignment.MiddleLeft || a == ContentAlignment.BottomLeft)
+                if (RectangleExtension.Horizontal(ImageOptions.Alignment) == StringAlignment.Near)
                 {
                     textArea = Rectangle.FromLTRB(imageArea.Right, content.Top, content.Right, content.Bottom);
                 }
@@ -361,47 +360,13 @@ namespace CalvoRio.Drawing.Shapes
 
         private static StringFormat CreateFormat(TextOptions options)
         {
-            var format = new StringFormat
+            return new StringFormat
             {
                 HotkeyPrefix = options.AllowHotKeys ? HotkeyPrefix.Show : HotkeyPrefix.None,
                 Trimming = StringTrimming.EllipsisCharacter,
+                Alignment = RectangleExtension.Horizontal(options.Alignment),
+                LineAlignment = RectangleExtension.Vertical(options.Alignment),
             };
-
-            switch (options.Alignment)
-            {
-                case ContentAlignment.TopLeft:
-                case ContentAlignment.MiddleLeft:
-                case ContentAlignment.BottomLeft:
-                    format.Alignment = StringAlignment.Near;
-                    break;
-                case ContentAlignment.TopRight:
-                case ContentAlignment.MiddleRight:
-                case ContentAlignment.BottomRight:
-                    format.Alignment = StringAlignment.Far;
-                    break;
-                default:
-                    format.Alignment = StringAlignment.Center;
-                    break;
-            }
-
-            switch (options.Alignment)
-            {
-                case ContentAlignment.TopLeft:
-                case ContentAlignment.TopCenter:
-                case ContentAlignment.TopRight:
-                    format.LineAlignment = StringAlignment.Near;
-                    break;
-                case ContentAlignment.BottomLeft:
-                case ContentAlignment.BottomCenter:
-                case ContentAlignment.BottomRight:
-                    format.LineAlignment = StringAlignment.Far;
-                    break;
-                default:
-                    format.LineAlignment = StringAlignment.Center;
-                    break;
-            }
-
-            return format;
         }
 
         private void RenderToBitmap()
