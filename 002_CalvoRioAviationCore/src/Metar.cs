@@ -679,6 +679,11 @@ namespace CalvoRio.Aviation.Core
             {
                 runway.ToReadable(builder, includeMetricSystem);
             }
+            foreach (var presentWeather in PresentWeather)
+            {
+                builder.EndWithSpace();
+                presentWeather.ToReadable(builder);
+            }
             foreach (var skyCondition in SkyConditions)
             {
                 skyCondition.ToReadable(builder, includeMetricSystem);

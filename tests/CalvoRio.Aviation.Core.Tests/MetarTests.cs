@@ -56,7 +56,8 @@ namespace CalvoRio.Aviation.Core.Tests
         }
 
         [Theory]
-        [InlineData("SPECI KORD 101812Z AUTO VRB03KT 1/2SM R27L/1400V2400FT/U +TSRA VV002 12/11 A2985", "Runway 27 Left has variable visibility ranging from 1,400 feet to 2,400 feet and is improving. Sky obscured at 200 feet.")]
+        [InlineData("SPECI KORD 101812Z AUTO VRB03KT 1/2SM R27L/1400V2400FT/U +TSRA VV002 12/11 A2985", "Runway 27 Left has variable visibility ranging from 1,400 feet to 2,400 feet and is improving. Heavy rain thunderstorm. Sky obscured at 200 feet.")]
+        [InlineData("KPHX 101751Z 27020G35KT 5SM BLDU +FC SQ FEW080 38/M05 A2981", "Visibility 5 statute miles. Moderate blowing. Visibility is obscurred by dust. Tornado or waterspout. Moderate.")]
         [InlineData("KJFK 101751Z 18012KT M1/4SM R04R/0600FT/D FG VV001 08/08 A2990", "Visibility less than .3 statute miles. Runway 4 Right has a visibility of 600 feet and is getting worse.")]
         [InlineData("KSFO 101756Z COR 00000KT 10SM CLR 18/10 A2998 RMK AO2", "Standard corrected report for KSFO")]
         [InlineData("KSFO 101756Z COR 00000KT 10SM CLR 18/10 A2998 RMK AO2", "Wind calm.")]
