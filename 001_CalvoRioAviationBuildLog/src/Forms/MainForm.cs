@@ -43,6 +43,16 @@ namespace CalvoRio.Aviation.BuildLog.Forms
 					OpenLog(fileName);
 
 				ShowLog();
+
+				AddKeyboardShortcut(Keys.O | Keys.Alt, () => OpenLog(this, EventArgs.Empty));
+
+				AddKeyboardShortcut(Keys.A | Keys.Alt, () => AddEntry(this, EventArgs.Empty), () => _addEntryButton.Enabled);
+
+				AddKeyboardShortcut(Keys.E | Keys.Alt, () => EditEntry(this, EventArgs.Empty), () => _editEntryButton.Enabled);
+
+				AddKeyboardShortcut(Keys.D | Keys.Alt, () => DeleteEntry(this, EventArgs.Empty), () => _deleteEntryButton.Enabled);
+
+				AddKeyboardShortcut(Keys.R | Keys.Alt, () => ShowReport(this, EventArgs.Empty), () => _reportButton.Enabled);
 			}
 		}
 

@@ -258,7 +258,7 @@ namespace CalvoRio.WinForms.MiniApps
       }
 
       _menuExit.Image = (Image)StandardObjects.GetBitmap(StandardBitmaps.Exit);
-      // The form's Closing handler asks to save, so asking here too repeated the prompt after No.
+      // The form's Closing handler asks to save.
       _menuExit.Click += (sender, args) => { Form.Close(); };
 
       // The Shapes menu copies the designer's default context menu, two levels deep, and gives
