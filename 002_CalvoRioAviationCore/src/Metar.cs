@@ -681,7 +681,6 @@ namespace CalvoRio.Aviation.Core
             }
             foreach (var presentWeather in PresentWeather)
             {
-                builder.EndWithSpace();
                 presentWeather.ToReadable(builder);
             }
             foreach (var skyCondition in SkyConditions)

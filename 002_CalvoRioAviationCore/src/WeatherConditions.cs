@@ -201,7 +201,7 @@ namespace CalvoRio.Aviation.Core
       // by Parse and ToString.
       if (Other == WeatherOthers.TornadoOrWaterspout)
       {
-        builder.Append("Tornado or waterspout");
+        builder.ToReadable("Tornado or waterspout");
       }
       else
       {
