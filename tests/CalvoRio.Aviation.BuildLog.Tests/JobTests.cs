@@ -13,7 +13,7 @@ using Xunit;
 
 namespace CalvoRio.Aviation.BuildLog.Tests
 {
-	/// <summary>Jobs B1-B9, each through the main window as the program joins it.</summary>
+	/// <summary>Start, logs, entries, pictures, report and About, each through the main window as the program joins it.</summary>
 	public class JobTests : Ui
 	{
 		[Fact]

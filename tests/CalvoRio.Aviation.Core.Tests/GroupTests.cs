@@ -4,7 +4,7 @@ using Xunit;
 
 namespace CalvoRio.Aviation.Core.Tests
 {
-    /// <summary>Job A3: the single group parsers.</summary>
+    /// <summary>The single group parsers.</summary>
     public class GroupTests
     {
         [Fact]

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace CalvoRio.Aviation.Core.Tests
 {
-    /// <summary>Jobs A1 (parse, write back, describe) and A2 (batches, interpolation).</summary>
+    /// <summary>Parsing, writing back and describing a METAR, and batches with interpolation.</summary>
     public class MetarTests
     {
         [Fact]
@@ -34,7 +34,7 @@ namespace CalvoRio.Aviation.Core.Tests
             Assert.Contains("Remarks: AO2 SLP132", text);
         }
 
-        // Each sample line of aviation.md §5, written back by ToString().
+        // Sample METAR and SPECI lines, each written back by ToString().
         [Theory]
         [InlineData("KMSP 101753Z 24015KT 1 1/2SM -RA BR OVC008 M05/M10 A3012", null)]
         [InlineData("SPECI KORD 101812Z AUTO VRB03KT 1/2SM R27L/1400V2400FT/U +TSRA VV002 12/11 A2985", "SPECI KORD 101812Z AUTO VRB0KT 1/2SM R27L/1400V2400FT/U +TSRA VV002 12/11 A2985")]

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace CalvoRio.Aviation.Core.Tests
 {
-    /// <summary>Jobs A4 (units), A5 (calculator) and A6 (stations).</summary>
+    /// <summary>Units, the calculator and stations.</summary>
     public class UnitTests
     {
         [Fact]

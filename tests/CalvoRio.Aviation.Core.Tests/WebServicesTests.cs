@@ -45,7 +45,7 @@ namespace CalvoRio.Aviation.Core.Tests
         public void Dispose() => _server.Dispose();
     }
 
-    /// <summary>Job A7: METARs by station, state and flight path, and station data, from the stand-in.</summary>
+    /// <summary>METARs by station, state and flight path, and station data, from the stand-in.</summary>
     public class WebServicesTests : IClassFixture<WeatherStandIn>
     {
         private static StringList Ids(params string[] ids)
@@ -62,7 +62,7 @@ namespace CalvoRio.Aviation.Core.Tests
         {
             Assert.Equal(new[] { "KMSP", "KORD" }, StationsOf(WebServices.GetRawMetarsByStationIds(Ids("msp", "KORD"))));
 
-            // Three hours of one station: every report, each METAR then filled (S9).
+            // Three hours of one station: every report, each METAR filled though they share the station.
             var metars = Metars.Parse(WebServices.GetRawMetarsByStationIds(Ids("KMSP"), new MetarOptions { HoursBeforeNow = 3 }));
             WebServices.AddStationData(metars);
             Assert.Equal(3, metars.Count);
@@ -89,7 +89,7 @@ namespace CalvoRio.Aviation.Core.Tests
             Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
             try
             {
-                // Three uncached stations in one request (S2), numbers read invariantly (S16).
+                // Three uncached stations in one request, numbers read invariantly.
                 var stations = new Stations { new Station("DLH"), new Station("KDEN"), new Station("KEAU") };
                 WebServices.AddStationData(stations);
                 var denver = stations[1];

@@ -17,7 +17,7 @@ using Xunit;
 namespace CalvoRio.Core.Tests
 {
     /// <summary>
-    /// One test per job C1-C11, through Core's own code.
+    /// One test per area of Core, from app identity to logging, through Core's own code.
     /// </summary>
     public class JobTests
     {

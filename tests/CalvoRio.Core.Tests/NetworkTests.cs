@@ -74,7 +74,7 @@ namespace CalvoRio.Core.Tests
     }
 
     /// <summary>
-    /// C12-C14 on 127.0.0.1: NetworkUtility, SecureSocket (TCP and TLS), TcpServer and WebUtilityEx.
+    /// On 127.0.0.1: NetworkUtility, SecureSocket (TCP and TLS), TcpServer and WebUtilityEx.
     /// </summary>
     public class NetworkTests : IClassFixture<LocalWebServer>
     {

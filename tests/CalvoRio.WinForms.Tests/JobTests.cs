@@ -22,7 +22,7 @@ using StatusBar = CalvoRio.WinForms.ShapeControls.StatusBar;
 namespace CalvoRio.WinForms.Tests
 {
     /// <summary>
-    /// One test per job W1, W3, W5, W6, W7 through the real forms and controls.
+    /// Forms, shape and input controls, mouse operations and text formats, through the real forms and controls.
     /// </summary>
     public class JobTests
     {

@@ -19,7 +19,7 @@ using Tools = CalvoRio.WinForms.MiniApps.ShapeDesigner.Tools;
 namespace CalvoRio.WinForms.Tests
 {
     /// <summary>
-    /// Job W4: the ShapeDesigner mini app hosted by the example's form and serializer. Prompts
+    /// The ShapeDesigner mini app hosted by the example's form and serializer. Prompts
     /// (message boxes) would block, so each test leaves the design saved or calls what a prompt's
     /// answer calls.
     /// </summary>

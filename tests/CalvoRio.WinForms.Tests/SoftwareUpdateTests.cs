@@ -72,7 +72,7 @@ namespace CalvoRio.WinForms.Tests
     }
 
     /// <summary>
-    /// W2: the update dialog against the local update server, opened from the About box.
+    /// The update dialog against the local update server, opened from the About box.
     /// </summary>
     public class SoftwareUpdateTests : IClassFixture<UpdateServer>
     {
