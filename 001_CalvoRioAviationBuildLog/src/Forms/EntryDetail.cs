@@ -169,9 +169,12 @@ namespace CalvoRio.Aviation.BuildLog.Forms
 		{
 			Entry.Pictures.Remove(ActivePictureObj);
 
-			_pictures.Controls.Remove(ActivePicture);
+			var thumbnail = ActivePicture;
+			_pictures.Controls.Remove(thumbnail);
 
 			ActivePicture = null;
+			thumbnail.Image?.Dispose();
+			thumbnail.Dispose();
 		}
 
 		private void EditPicture(object sender, EventArgs e)
