@@ -16,12 +16,12 @@ namespace CalvoRio.Core.Extensions
             Random rnd = new Random();
             int count = list.Count;
             
-            // Performs count random swaps of two random positions; this does not give every
-            // ordering equal probability as a Fisher-Yates shuffle would.
+            // A Fisher-Yates shuffle: each position takes a random item from those not yet
+            // placed, so every ordering is equally likely.
             for(int i = 0; i < count; i++)
             {
-                int index1 = rnd.Next(0, count);
-                int index2 = rnd.Next(0, count);
+                int index1 = i;
+                int index2 = rnd.Next(i, count);
                 
                 T temp = list[index1];
                 list[index1] = list[index2];

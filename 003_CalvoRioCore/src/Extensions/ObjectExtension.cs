@@ -242,9 +242,9 @@ namespace CalvoRio.Core.Extensions
 
             if(o.CheckNotNull(false) == false)
             {
-                // A null input returns the default of the desired type; for string,
-                // Activator.CreateInstance throws because string has no parameterless constructor.
-                return Activator.CreateInstance(desiredType);
+                // A null input returns the default of the desired type; string has no
+                // parameterless constructor, so its default, null, is returned directly.
+                return desiredType == typeof(string) ? null : Activator.CreateInstance(desiredType);
             }
 
             if(o?.GetType() == desiredType)

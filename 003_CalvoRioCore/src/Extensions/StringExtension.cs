@@ -1551,7 +1551,7 @@ namespace CalvoRio.Core.Extensions
 					}
 					else if (trimRight)
 					{
-						if (length > 1 && char.IsWhiteSpace(s[length - 1]))
+						if (char.IsWhiteSpace(s[length - 1]))
 						{
 							s = s.TrimEnd();
 						}
@@ -1665,7 +1665,7 @@ namespace CalvoRio.Core.Extensions
 				{
 					var parts = s.SplitDateTime(false);
 
-					if (parts.Count != 0)
+					if (parts.Exists(part => part != 0))
 					{
 						// TimeSpan.MaxValue marks "no time part", which ToTimeSpan also returns
 						// when it cannot convert.

@@ -122,14 +122,20 @@ namespace CalvoRio.Core.IO
         private IDictionary<string, string> _dictionary;
 
         /// <summary>
-        /// The target dictionary is held in a field for the length of the read. If Read throws, the
-        /// field is not cleared and stays set until the next call.
+        /// The target dictionary is held in a field for the length of the read. The field is
+        /// cleared even if Read throws, so a later plain Read fills no dictionary.
         /// </summary>
         public void Read(IDictionary<string, string> dictionary, string fileName = null)
         {
             _dictionary = dictionary;
-            Read(fileName);
-            _dictionary = null;
+            try
+            {
+                Read(fileName);
+            }
+            finally
+            {
+                _dictionary = null;
+            }
         }
 
         public Collections.StringDictionary ReadAsDictionary(string fileName = null)

@@ -111,10 +111,18 @@ namespace CalvoRio.Core.Threading
 			{
 				_stopRequested = false;
 				IsRunningSingleThreaded = true;
-				while (!_stopRequested)
+				try
 				{
-					OnDoWork();
-					Sleep();
+					while (!_stopRequested)
+					{
+						OnDoWork();
+						Sleep();
+					}
+				}
+				finally
+				{
+					// An exception from DoWork still ends the run, so the runner can start again.
+					IsRunningSingleThreaded = false;
 				}
 			}
 		}
