@@ -206,7 +206,7 @@ namespace CalvoRio.WinForms.Tests
                 list.Columns.Add("Header B");
                 list.Items.Add(new ListViewItem(new[] { "a much longer value", "b" }));
                 list.AutoSizeColumns();
-                Assert.Equal((View.Details, true, true), (list.View, list.FullRowSelect, list.GridLines));
+                Assert.Equal((View.Details, true, true, false), (list.View, list.FullRowSelect, list.GridLines, list.CausesValidation));
                 Assert.Equal(new[] { 22 + list.Font.Measure("a much longer value").Width, 22 + list.Font.Measure("Header B").Width }, list.Columns.Cast<ColumnHeader>().Select(c => c.Width));
 
                 var feedback = new Feedback();

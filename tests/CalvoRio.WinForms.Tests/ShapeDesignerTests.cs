@@ -122,6 +122,11 @@ namespace CalvoRio.WinForms.Tests
                 Assert.True(d.IsDirty);
                 Drag(d, new Point(608, 250), new Point(648, 250));
                 Assert.Equal(new Rectangle(290, 174, 358, 192), panel.Rectangle);
+                // A resize from the left edge that Esc cancels leaves the panel where it was.
+                Mouse(d, "Down", 292, 250);
+                Mouse(d, "Move", 250, 250);
+                Ui.Key(d, Keys.Escape);
+                Assert.Equal(new Rectangle(290, 174, 358, 192), panel.Rectangle);
                 Ui.Key(d, Keys.Right);
                 Assert.Equal(291, panel.Rectangle.X);
 
@@ -169,6 +174,23 @@ namespace CalvoRio.WinForms.Tests
                 Assert.Equal(new[] { panel, button }, d.Shape.Shapes);
                 Use(sd, Tools.Paste);
                 Assert.Equal(4, d.Shape.Shapes.Count);
+                d.IsDirty = false;
+            }
+        }
+
+        [Fact]
+        public void W4_AFailedCutStillLetsTheMenusFollowTheSelection()
+        {
+            var sd = Open(out var form);
+            using (form)
+            {
+                var d = sd.Designer;
+                Add(sd, "Panels", "Panel");
+                MultiShapeDesigner.Serializer = null;
+                Assert.Throws<InvalidOperationException>(() => d.Cut());
+                MultiShapeDesigner.Serializer = new BinarySerializer();
+                d.Selected = null;
+                Assert.False(sd.GetMenuItem(Tools.Cut).Enabled);
                 d.IsDirty = false;
             }
         }

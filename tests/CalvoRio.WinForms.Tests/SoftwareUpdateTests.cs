@@ -183,6 +183,22 @@ namespace CalvoRio.WinForms.Tests
             Assert.Equal(File.ReadAllBytes(Path.Combine(UpdateServer.Site, "Software/AircraftBuildLog-2.txt")), received);
         }
 
+        [Fact]
+        public void W2_FirmwareCallbackThatThrowsLeavesTheDialogClosable()
+        {
+            using (var update = new SoftwareUpdate((u, stream) => throw new IOException("device gone"), "AircraftBuildLog"))
+            {
+                var messages = Drive(() =>
+                {
+                    update.Show();
+                    Ui.Click(Ui.Find<Control>(update, "_downloadButton"));
+                });
+                Assert.StartsWith("IOException: device gone", messages.LastOrDefault());
+                update.Close();
+                Assert.False(update.Visible);
+            }
+        }
+
         [Theory]
         [InlineData(true)]
         [InlineData(false)]

@@ -29,7 +29,7 @@ namespace CalvoRio.WinForms.Forms
 			AlternatePackageName = alternatePackageName;
 			FirmwareInstallCallback = callback;
 
-			if ( Constants.IsDesignMode )
+			if ( Constants.IsRunMode )
 			{
 				SaveDialogExtension = Properties.Resources.SaveDialogExtension;
 				SaveDialogFilter = Properties.Resources.SaveDialogFilter;
@@ -51,9 +51,16 @@ namespace CalvoRio.WinForms.Forms
 					{
 						InstallingFirmware = true;
 
-						var success = FirmwareInstallCallback( this, stream );
+						bool success;
 
-						InstallingFirmware = false;
+						try
+						{
+							success = FirmwareInstallCallback( this, stream );
+						}
+						finally
+						{
+							InstallingFirmware = false;
+						}
 
 						if ( success )
 							DialogResult = DialogResult.OK;

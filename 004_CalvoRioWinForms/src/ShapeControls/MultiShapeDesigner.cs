@@ -439,10 +439,10 @@ namespace CalvoRio.WinForms.ShapeControls
           {
             var ss = (ShapeSizer)sender;
             var s  = Selected;
-            // A cancelled resize puts back only the starting size. The shape is marked dirty only
-            // if the location or size differs from where the resize started.
+            // A cancelled resize puts back the starting location and size. The shape is marked
+            // dirty only if the location or size differs from where the resize started.
             if (!success)
-              s.Rectangle = new Rectangle(s.Rectangle.Location, ss.StartingRectangle.Size);
+              s.Rectangle = ss.StartingRectangle;
             else if (s.Rectangle.Location != ss.StartingRectangle.Location ||
                      s.Rectangle.Size != ss.StartingRectangle.Size)
               IsDirty = true;
@@ -869,8 +869,14 @@ namespace CalvoRio.WinForms.ShapeControls
     private void SuspendEventsWhile( Action callback )
     {
       SuspendEvents = true;
-      callback();
-      SuspendEvents = false;
+      try
+      {
+        callback();
+      }
+      finally
+      {
+        SuspendEvents = false;
+      }
       // Only the outermost SuspendEventsWhile raises StateChange once the count is back to zero.
       // Nested calls, such as Cut calling Copy and RemoveChild, therefore produce a single refresh
       // and StateChanged at the end.
