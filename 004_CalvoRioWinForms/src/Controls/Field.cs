@@ -256,6 +256,7 @@ namespace CalvoRio.WinForms.Controls
                 AssociatedControl.Bounds = Rectangle.FromLTRB(LabelWidth + ControlOffset, 0, Size.Width - requiredMarkerWidth, Size.Height);
 
                 Size = new Size(LabelWidth + ControlOffset + AssociatedControl.Width + requiredMarkerWidth, AssociatedControl.Height);
+                Label.Height = Size.Height;
             }
 
             _inRecalcLayout = false;

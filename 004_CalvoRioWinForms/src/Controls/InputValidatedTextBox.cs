@@ -233,8 +233,9 @@ namespace CalvoRio.WinForms.Controls
 
             if (failedReason == 0)
             {
-                // A key already checked here does not need checking again when the text changes.
-                _validateOnTextChanged = false;
+                // A key already checked here does not need checking again when the text changes;
+                // an unchecked key, such as Backspace, leaves the correction on.
+                _validateOnTextChanged = !validateKeyPress;
             }
             else
             {

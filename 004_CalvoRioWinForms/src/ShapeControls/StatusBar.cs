@@ -52,6 +52,7 @@ namespace CalvoRio.WinForms.ShapeControls
 					else
 					{
 						Controls.Remove(ProgressBar);
+						ProgressBar.Dispose();
 						ProgressBar = null;
 					}
 				}
