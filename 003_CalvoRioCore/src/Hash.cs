@@ -125,8 +125,9 @@ namespace CalvoRio.Core
 		/// <param name="repositionStream">If the stream supports seeking, the position will be reset back to what is was when the method was called.</param>
 		public string FromStream(Stream stream, bool repositionStream = true)
 		{
-			// The position is saved before ComputeHash, which reads the stream to its end.
-			long position = stream.Position;
+			// The position is saved before ComputeHash, which reads the stream to its end. A stream
+			// that cannot seek has no position to read or restore.
+			long position = stream.CanSeek ? stream.Position : 0;
 			// Hashing starts at the current position, not at the start of the stream.
 			byte[] digest = ServiceProvider.ComputeHash(stream);
 			// The digest becomes two lowercase hex characters per byte: 32 for MD5 and 64 for

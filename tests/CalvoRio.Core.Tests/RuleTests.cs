@@ -1,8 +1,11 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Security.Cryptography;
 using System.Threading;
 using CalvoRio.Core.Collections;
 using CalvoRio.Core.Extensions;
@@ -10,6 +13,7 @@ using CalvoRio.Core.IO;
 using CalvoRio.Core.Networking;
 using CalvoRio.Core.Patterns;
 using CalvoRio.Core.Strings;
+using CalvoRio.Core.Threading;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -157,7 +161,104 @@ namespace CalvoRio.Core.Tests
                 Assert.Equal(new[] { 76, 60 }, lines);
                 encoded.DecodeToStream(decoded);
                 Assert.Equal(100, decoded.Length);
+                Assert.True(decoded.IsDirty);
+                encoded.DecodeToStream(decoded);
+                using (var reader = decoded.CreateReader())
+                    Assert.Equal(200, reader.ReadToEnd().Length);
+                Assert.Equal(200, decoded.Length);
             }
+
+            using (var encoded = new TempStream())
+            using (var decoded = new TempStream())
+            {
+                encoded.EncodeFromStream(new MemoryStream(new byte[TempStream.MaxMemoryUsage + 1]));
+                encoded.DecodeToStream(decoded);
+                Assert.True(decoded.IsFileStream);
+            }
+        }
+
+        [Fact]
+        public void HashOfForwardOnlyStream()
+        {
+            var hash = new Hash();
+            using (var stream = new CryptoStream(new MemoryStream(new byte[] { 97, 98, 99 }), new ToBase64Transform(), CryptoStreamMode.Read))
+                Assert.Equal(hash.FromString("YWJj"), hash.FromStream(stream));
+        }
+
+        [Fact]
+        public void DateAndTimeTextWithDotsAndLongFractions()
+        {
+            Assert.Equal(new DateTime(2024, 5, 20), "2024.05.20".ToDateTime());
+            Assert.Equal(new DateTime(2024, 5, 1, 12, 30, 15, 123), "2024-05-01 12:30:15.1234".ToDateTime());
+            Assert.Equal(TimeSpan.FromSeconds(1.5), TimeSpan.FromSeconds(1.5).ToString().ToTimeSpan());
+            Assert.Equal(TimeSpan.MaxValue, "25:61".ToTimeSpan());
+            Assert.Equal(TimeSpan.MaxValue, "1.5.2020".ToTimeSpan());
+        }
+
+        [Fact]
+        public void ConversionOfArraysNullItemsAndTypeNames()
+        {
+            Assert.Equal(new long[] { 1, 2 }, new[] { 1, 2 }.ChangeDataType<long[]>());
+            Assert.Equal(new[] { "1", "2" }, new[] { 1, 2 }.ChangeDataType<string[]>());
+            Assert.Equal("a,b", new object[] { "a", null, "b" }.ToSeparatedString(","));
+            Assert.True(typeof(System.Net.HttpWebRequest).Is("System.Net.WebRequest"));
+        }
+
+        [Fact]
+        public void ValueBaseOfStringClearsAndComparesNull()
+        {
+            var value = new ValueBase<string>("a");
+            Assert.False(new ValueBase<string>().Equals(value));
+            value.Clear();
+            Assert.Null(value.Value);
+            Assert.True(new ValueBase<string>().Equals(value));
+        }
+
+        [Fact]
+        public void ThreadRunnerStoppedFromDoWork()
+        {
+            var capture = new JobTests.TraceCapture();
+            Trace.Listeners.Add(capture);
+            try
+            {
+                var runner = new ThreadRunner();
+                runner.DoWork += r =>
+                {
+                    r.Stop();
+                    throw new InvalidOperationException("after stop");
+                };
+                runner.Start("SelfStop");
+                var deadline = DateTime.Now.AddSeconds(5);
+                while (!capture.Lines.Any(l => l.Contains("after stop")) && DateTime.Now < deadline)
+                    Thread.Sleep(10);
+                Assert.Contains(capture.Lines, l => l.Contains("The thread named SelfStop ended with an exception.") && l.Contains("after stop"));
+            }
+            finally
+            {
+                Trace.Listeners.Remove(capture);
+            }
+
+            var restarted = new ThreadRunner();
+            var stopped = new ManualResetEventSlim();
+            var threads = new ConcurrentDictionary<int, bool>();
+            restarted.DoWork += r =>
+            {
+                if (!stopped.IsSet)
+                {
+                    r.Stop();
+                    stopped.Set();
+                    Thread.Sleep(100);
+                    return;
+                }
+                threads[Thread.CurrentThread.ManagedThreadId] = true;
+                Thread.Sleep(10);
+            };
+            restarted.Start();
+            Assert.True(stopped.Wait(5000));
+            restarted.Start();
+            Thread.Sleep(300);
+            restarted.Stop();
+            Assert.Single(threads);
         }
 
         [Fact]
@@ -229,8 +330,8 @@ namespace CalvoRio.Core.Tests
             Thread.CurrentThread.CurrentCulture = comma;
             try
             {
-                Assert.Equal(new[] { "1,5", "3", ",25", "1.234", "2,5" },
-                    new[] { 1.5.ToStringEx(2), 3.0.ToStringEx(2), 0.25.ToStringEx(2), 1234.0.ToStringEx(0, true), 2.5f.ToStringEx(1) });
+                Assert.Equal(new[] { "1,5", "3", ",25", "1.234", "2,5", "1.000" },
+                    new[] { 1.5.ToStringEx(2), 3.0.ToStringEx(2), 0.25.ToStringEx(2), 1234.0.ToStringEx(0, true), 2.5f.ToStringEx(1), 1000.0.ToStringEx(0, true) });
                 Assert.Equal("3", 2.5.ToWhole());
             }
             finally

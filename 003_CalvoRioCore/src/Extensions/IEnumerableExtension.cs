@@ -82,9 +82,9 @@ namespace CalvoRio.Core.Extensions
                 }
                 if (includeObject)
                 {
-                    string item = o.ToString();
-                    // Items whose text StringOrNull rejects are skipped and do not get a
-                    // separator.
+                    string item = o?.ToString();
+                    // Null items and items whose text StringOrNull rejects are skipped and do not
+                    // get a separator.
                     if (StringExtension.StringOrNull(ref item, false, false))
                     {
                         if (builder.Length > 0 && separator != null)

@@ -171,9 +171,9 @@ namespace CalvoRio.Core.Extensions
                     Array array;
                     if (oType.IsArray)
                     {
-                        // The cast to object[] throws for value-type arrays such as int[], and the
-                        // outer catch then returns the default value.
-                        object[] objects = (object[])o;
+                        // Read through Array, so value-type arrays such as int[] convert item by
+                        // item too.
+                        Array objects = (Array)o;
                         int num = objects.Length;
                         array = Array.CreateInstance(t, num);
                         for (int i = 0; i < num; i++)

@@ -1646,8 +1646,9 @@ namespace CalvoRio.Core.Extensions
 				int lastDot;
 				// The fraction after the last dot is read again through ToMilliseconds, so ".5"
 				// gives 500 ms and ".25" gives 250 ms. When it works out to zero, the parsed value
-				// is kept as it is.
-				if (format == null && (lastDot = s.LastIndexOf('.')) > -1)
+				// is kept as it is. Only a dot after the time's last colon starts a fraction, so a
+				// date written with dots, such as "05.01.2024", keeps its parsed value.
+				if (format == null && (lastDot = s.LastIndexOf('.')) > s.LastIndexOf(':') && s.IndexOf(':') > -1)
 				{
 					int milli = s.Substring(lastDot + 1).ToMilliseconds();
 
@@ -1707,7 +1708,7 @@ namespace CalvoRio.Core.Extensions
 			return hash.FromString(s);
 		}
 
-		/// <summary>Converts a string of milliseconds to the correct number. Supports 1- (or t-) and 2-digit milliseconds.</summary>
+		/// <summary>Converts a string of milliseconds to the correct number. Supports 1- (or t-) and 2-digit milliseconds; digits past the third are dropped.</summary>
 		/// <param name="s">The string to convert to milliseconds.</param>
 		/// <returns>The number of milliseconds or 0 if the string could not be converted</returns>
 		public static int ToMilliseconds(this string s)
@@ -1718,14 +1719,14 @@ namespace CalvoRio.Core.Extensions
 			// a dot gives 0.
 			if (s.IsNumeric(false, false, true))
 			{
-				mill = s.ChangeNumericType<int>(true);
+				mill = (s.Length > 3 ? s.Substring(0, 3) : s).ChangeNumericType<int>(true);
 
 				switch (s.Length)
 				{
 					case 1:
 						// Short fractions are scaled as tenths and hundredths: "5" gives 500 and
-						// "25" gives 250. Three or more digits are taken as they stand, so "250"
-						// gives 250.
+						// "25" gives 250. Three digits are taken as they stand, so "250" gives 250,
+						// and longer fractions keep their first three, so "1234" gives 123.
 						mill = mill * 100;
 						break;
 					case 2:
@@ -1792,7 +1793,8 @@ namespace CalvoRio.Core.Extensions
 			{
 				var parts = s.SplitDateTime(true);
 
-				if (parts.Count > 0)
+				// Minutes or seconds of 60 or more are no time, so such text returns MaxValue.
+				if (parts[1] < 60 && parts[2] < 60)
 				{
 					// The days component is always 0, so every value comes from hours, minutes,
 					// seconds and milliseconds.

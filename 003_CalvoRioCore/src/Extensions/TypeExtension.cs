@@ -322,9 +322,9 @@ namespace CalvoRio.Core.Extensions
         }
 
         /// <summary>
-        /// Tries to resolve the name first; if Type.GetType throws, it falls back to comparing
-        /// display names. A name containing a dot is compared with the full name, otherwise with
-        /// the short name. Names that resolve to null are not compared as strings.
+        /// Tries to resolve the name first; if Type.GetType throws, as it does for a name it cannot
+        /// resolve, it falls back to comparing display names. A name containing a dot is compared
+        /// with the full name, otherwise with the short name.
         /// </summary>
         public static bool Is(this Type type, string desiredType, bool useStringOnly = false)
         {
@@ -334,7 +334,7 @@ namespace CalvoRio.Core.Extensions
             {
                 try
                 {
-                    matched = type.Is(Type.GetType(desiredType));
+                    matched = type.Is(Type.GetType(desiredType, true));
                 }
                 catch
                 {

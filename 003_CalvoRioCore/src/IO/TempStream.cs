@@ -115,9 +115,9 @@ namespace CalvoRio.Core.IO
 
         /// <summary>
         /// Characters are decoded as ASCII. Reading starts from position 0 because the Stream
-        /// getter rewinds.
+        /// getter rewinds. Disposing the reader leaves this stream open.
         /// </summary>
-        public StreamReader CreateReader() => new StreamReader(Stream, Singleton<AsciiEncoding>.Instance);
+        public StreamReader CreateReader() => new StreamReader(Stream, Singleton<AsciiEncoding>.Instance, true, 1024, true);
 
         /// <summary>
         /// Decode the contents of the temp file to another a temp file using the
@@ -141,9 +141,16 @@ namespace CalvoRio.Core.IO
             return tempFile;
         }
 
+        /// <summary>
+        /// Appends the decoded data through outputStream.Write, which moves it to a file past the
+        /// memory limit and marks it dirty.
+        /// </summary>
         public void DecodeToStream(TempStream outputStream)
         {
-            DecodeToStream(outputStream.Stream);
+            using (var fromBase64Transform = new FromBase64Transform())
+            {
+                Read(new CryptoStream(Stream, fromBase64Transform, CryptoStreamMode.Read), (bytes, read) => outputStream.Write(bytes, 0, read) == read, 16384);
+            }
         }
 
         public void DecodeToStream(Stream outputStream)

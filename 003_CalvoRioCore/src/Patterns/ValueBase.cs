@@ -43,9 +43,20 @@ namespace CalvoRio.Core.Patterns
 		    ReadOnly.CheckNotReadOnly(exceptionMessage);
 		}
 
+		/// <summary>
+		/// Null, the default of a reference type, fails IsValidValue unless an override turns it
+		/// into another value, so it is then stored directly once read-only is ruled out.
+		/// </summary>
 		public virtual void Clear()
 		{
-			Value = default(T);
+			T value = default(T);
+			if (value != null || IsValidValue(ref value))
+				Value = value;
+			else
+			{
+				CheckNotReadOnly();
+				_value = default(T);
+			}
 			IsDirty = false;
 		}
 
@@ -70,7 +81,7 @@ namespace CalvoRio.Core.Patterns
                     }
 				    else
 				    {
-				        result = Value.Equals(source.Value);
+				        result = object.Equals(Value, source.Value);
 				    }
 				}
 			}

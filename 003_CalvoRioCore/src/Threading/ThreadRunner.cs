@@ -183,13 +183,14 @@ namespace CalvoRio.Core.Threading
 		/// </summary>
 		private void ThreadLoop()
 		{
-			// The flag is volatile, so a Stop on another thread is seen here.
-			while (!_stopRequested)
+			// The flag is volatile, so a Stop on another thread is seen here. A loop whose thread
+			// Stop has let go of ends too, even when a later Start has reset the flag.
+			while (!_stopRequested && Thread == Thread.CurrentThread)
 			{
 				// An exception in DoWork is logged but does not end the loop.
 				Exception ex = Utility.Try(OnDoWork);
 				if (ex != null)
-					Singleton<Log>.Instance.ErrorException(ex, "The thread named {0} ended with an exception.", Thread.Name);
+					Singleton<Log>.Instance.ErrorException(ex, "The thread named {0} ended with an exception.", Thread.CurrentThread.Name);
 				Sleep();
 			}
 		}
