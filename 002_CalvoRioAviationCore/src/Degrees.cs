@@ -27,23 +27,24 @@ namespace CalvoRio.Aviation.Core
 		{
 			get
 			{
-				// Values over 180 are folded back, but the sign is not flipped, so 350 gives 10.
-				// Left and right banks therefore look alike.
-				return Value > 180 ? 360 - Value : Value;
+				// Values over 180 are folded back to negative ones, so 350 gives -10 and left and
+				// right banks stay apart.
+				return Value > 180 ? Value - 360 : Value;
 			}
 		}
 
 		/// <summary>
-		/// This always reports valid; valid input is first normalized into 0 to 359.9.
+		/// Valid input is first normalized into 0 to 359.9; input the base check refuses is invalid.
 		/// </summary>
 		public override bool IsValidValue(ref double value, bool throwExceptions = false)
 		{
-			if(base.IsValidValue(ref value, throwExceptions))
+			var result = base.IsValidValue(ref value, throwExceptions);
+			if(result)
 			{
 				value = value.NormalizeDegrees(359.9d);
 			}
 
-			return true;
+			return result;
 		}
 
 		public override string ToString()

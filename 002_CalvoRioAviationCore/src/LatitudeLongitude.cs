@@ -43,12 +43,11 @@ namespace CalvoRio.Aviation.Core
 		}
 
 		/// <summary>
-		/// Uses the reference hash while Equals compares values, so two equal copies can hash
-		/// differently in a dictionary.
+		/// Hashes the two values that Equals compares, so equal copies such as a clone hash alike.
 		/// </summary>
 		public override int GetHashCode()
 		{
-			return base.GetHashCode();
+			return Latitude.Value.GetHashCode() ^ Longitude.Value.GetHashCode();
 		}
 
 		public bool IsValid

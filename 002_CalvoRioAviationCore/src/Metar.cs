@@ -163,8 +163,9 @@ namespace CalvoRio.Aviation.Core
         }
         public override int GetHashCode()
         {
-            // The hash stays reference-based even though Equals compares by value.
-            return base.GetHashCode();
+            // Built from the time and station ID, which Equals compares exactly, so equal reports
+            // hash alike.
+            return DateTime.GetHashCode() ^ Station.Id.GetHashCode();
         }
         #endregion
         public string HumanReadable { get; set; }
@@ -307,8 +308,8 @@ namespace CalvoRio.Aviation.Core
                     skyCondition.CloudBase.Feet += skyConditionDelta.CloudBase;
                     skyConditionDelta.CurrentCloudCoverage += skyConditionDelta.CloudCoverage;
                     var actual = (int)Math.Round(skyConditionDelta.CurrentCloudCoverage);
-                    // Rounded coverage is held to 1..7, so interpolated layers are never clear and
-                    // never reach the top value.
+                    // Rounded coverage is held to 1..7 (Clear to Obscured), so an interpolated layer
+                    // never becomes Unknown.
                     if (actual < 1)
                     {
                         actual = 1;
@@ -590,12 +591,12 @@ namespace CalvoRio.Aviation.Core
         }
         /// <summary>
         /// Reads METAR temperature text, where a leading 'M' means minus; "M05" gives -5.
-        /// Unparsable text gives 0 and null gives 0.
+        /// Unparsable text gives 0, and null or empty text gives 0.
         /// </summary>
         internal static double ParseTemperatureValue(string value)
         {
             var result = 0.0;
-            if (value != null)
+            if (!string.IsNullOrEmpty(value))
             {
                 var isMinus = value[0] == 'M';
                 if (isMinus)

@@ -71,8 +71,8 @@ namespace CalvoRio.Aviation.Core
       {
         if (obj is Runway runway)
         {
-          // Equality uses Number, Location, trend and both visibilities, but GetHashCode uses only
-          // the value from the base class.
+          // Equality uses Number, Location, trend and both visibilities; GetHashCode uses the number
+          // and location.
           result = runway.Location == Location && runway.Number == Number && runway.VisualRangeTrend == VisualRangeTrend && runway.Visibility.Equals(Visibility) && runway.Visibility2.Equals(Visibility2);
         }
       }
@@ -81,7 +81,7 @@ namespace CalvoRio.Aviation.Core
     }
 
     /// <summary> Returns a hash value base upon the instance properties.</summary>
-    public override int GetHashCode() => base.GetHashCode();
+    public override int GetHashCode() => Number * 31 + (int)Location;
 
     /// <summary> Returns true if the instance is valid, i.e., non-zero number.</summary>
     public bool IsValid

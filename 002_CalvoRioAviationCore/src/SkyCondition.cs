@@ -75,8 +75,8 @@ namespace CalvoRio.Aviation.Core
       return result;
     }
 
-    /// <summary> Returns a hash value base upon the instance properties.</summary>
-    public override int GetHashCode() => base.GetHashCode();
+    /// <summary> Returns a hash value base upon the coverage and type; Equals compares the base within a tolerance, so it is left out.</summary>
+    public override int GetHashCode() => (int)CloudCoverage * 31 + (int)CloudType;
 
     /// <summary> Indicates that the sky is clear.</summary>
     public bool IsClear

@@ -132,9 +132,8 @@ namespace CalvoRio.Aviation.Core
       City = null;
       CountryId = null;
       StateId = null;
-      // LatitudeLongitude is not reset here, so a cleared station can still report
-      // HasExtendedData.
       Elevation.Clear();
+      LatitudeLongitude.Clear();
 
       base.Clear();
     }
@@ -163,7 +162,7 @@ namespace CalvoRio.Aviation.Core
     }
 
     /// <summary> Returns a hash value base upon the instance properties.</summary>
-    public override int GetHashCode() => base.GetHashCode();
+    public override int GetHashCode() => Id.GetHashCode();
 
     /// <summary> Determines if the specified value is valid. </summary>
     public override bool IsValidValue(ref string value, bool throwExceptions = false)
@@ -195,9 +194,9 @@ namespace CalvoRio.Aviation.Core
             value = value.ToUpper();
             break;
 
-          // Any other length is still accepted when throwExceptions is false, because result is
-          // left unchanged.
+          // Any other length is refused, and throws only when throwExceptions is set.
           default:
+            result = false;
             if (throwExceptions)
             {
               throw new ArgumentException("Station IDs must be 3 or 4 characters in length.", nameof(value));

@@ -49,8 +49,8 @@ namespace CalvoRio.Aviation.Core
       return result;
     }
 
-    /// <summary> Returns a hash code.</summary>
-    public override int GetHashCode() => base.GetHashCode();
+    /// <summary> Returns a hash code from the fields that Equals compares.</summary>
+    public override int GetHashCode() => ((((int)Other * 31 + (int)PrecipitationDescriptor) * 31 + (int)PrecipitationModifier) * 31 + (int)PrecipitationType) * 31 + (int)VisibilityObscuration;
 
     /// <summary> Returns true if any of the descriptor, precipitation, obscuration or other weather is known </summary>
     public bool IsValid =>

@@ -93,7 +93,7 @@ namespace CalvoRio.Aviation.Core
 
     public override int GetHashCode()
     {
-      return base.GetHashCode();
+      return (Direction?.Value ?? 0).GetHashCode() ^ (Direction2?.Value ?? 0).GetHashCode() ^ (GustSpeed?.Value ?? 0).GetHashCode() ^ (Speed?.Value ?? 0).GetHashCode();
     }
 
     /// <summary>
@@ -102,7 +102,10 @@ namespace CalvoRio.Aviation.Core
     /// </summary>
     public Airspeed GustSpeed { get; set; }
 
-    public bool IsCalm => IsGustCalm && IsSpeedCalm;
+    /// <summary>
+    /// A missing gust counts as calm, and so does a speed that Normalize cleared with the direction.
+    /// </summary>
+    public bool IsCalm => (GustSpeed == null || IsGustCalm) && (IsSpeedCalm || Speed == null && Direction == null);
 
     /// <summary>
     /// A missing gust is not calm; a gust of 3 knots or less is.

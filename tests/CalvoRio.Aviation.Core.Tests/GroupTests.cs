@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Text;
 using CalvoRio.Aviation.Core;
 using Xunit;
@@ -63,6 +64,7 @@ namespace CalvoRio.Aviation.Core.Tests
             if (expected != null)
             {
                 Assert.Equal(expected, wind.ToString());
+                Assert.Equal(expected == "VRB0KT", wind.IsCalm);
                 var builder = new StringBuilder();
                 wind.ToReadable(builder, false);
                 Assert.Equal(expected == "VRB0KT", builder.ToString() == "Wind calm.");
@@ -139,6 +141,7 @@ namespace CalvoRio.Aviation.Core.Tests
             if (expected != null)
             {
                 Assert.Equal(expected, sky.ToString());
+                Assert.Contains(sky.Clone(), new HashSet<SkyCondition> { sky });
             }
         }
 

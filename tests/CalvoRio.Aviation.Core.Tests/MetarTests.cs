@@ -47,6 +47,7 @@ namespace CalvoRio.Aviation.Core.Tests
         [InlineData("EDDF 101750Z 24015KT 210V270 8KM FEW030 15/08 Q1013", "EDDF 101750Z VRB15KT 210V270 5SM FEW030 15/08 A2991")]
         [InlineData("msp 101753Z 18005KT 3/4SM DZ HZ FU BKN003 10/09 A3001", "KMSP 101753Z 18005KT 3/4SM DZ HZ FU BKN003 10/09 A3001")]
         [InlineData("KMSP 101753Z 24003KT 10SM SCT040 00/M02 A2992 NOSIG", "KMSP 101753Z VRB0KT 10SM SCT040 00/M02 A2992")]
+        [InlineData("KMSP 101753Z 24015KT 10SM SCT040 12/ A2992", "KMSP 101753Z 24015KT 10SM SCT040 12/00 A2992")]
         public void WritesSampleLinesBack(string line, string expected)
         {
             var metar = Metar.Parse(line);

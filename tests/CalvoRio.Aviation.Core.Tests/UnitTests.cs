@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using CalvoRio.Aviation.Core;
 using Xunit;
@@ -22,6 +23,8 @@ namespace CalvoRio.Aviation.Core.Tests
             Assert.Equal((3280.8399, 1000d), (Math.Round(distance.Feet, 6), Math.Round(distance.Meters, 3)));
             Assert.Equal(1, new Distance { NauticalMiles = 1 }.Meters / 1852, 4);
             Assert.Equal((10d, 330d), (new Degrees(370).Value, new Degrees(-30).Value));
+            Assert.Equal((-10d, 10d), (new Degrees(350).ValueAsPositiveNegative, new Degrees(10).ValueAsPositiveNegative));
+            Assert.False(new Degrees().TrySetValue(double.NaN));
             Assert.Equal(("1%", "100%"), (new Humidity(0).ToString(), new Humidity(150).ToString()));
             Assert.Equal(44.881944, new Latitude(44, 52, 55).Value, 6);
             Assert.Equal(PressureUnits.MillibarsForAltimeterSetting, AviationUtility.ConvertToPressureUnit(UnitsOfMeasurement.PressureMillibarsForAltimeterSetting));
@@ -58,6 +61,7 @@ namespace CalvoRio.Aviation.Core.Tests
             Assert.Equal(174.55, Calculator.GetTrueAirspeed(new Airspeed(150), new Altitude(10000)).Knots, 2);
             Assert.Equal(1542.69, Calculator.GetTurnRadius(new Degrees(30), new Speed(100)).Feet, 2);
             Assert.Equal(0, Calculator.GetTurnRadius(new Degrees(0), new Speed(100)).Feet);
+            Assert.Equal(0, Calculator.GetTurnRadius(new Degrees(330), new Speed(100)).Feet);
             Assert.Equal(6.267, Calculator.GetTurnRate(new Speed(100), new Distance(1543)).Value, 3);
             Assert.Equal(6.22, Calculator.GetWindChill(new Temperature(20), new Speed { MilesPerHour = 15 }).Fahrenheit, 2);
             var warm = new Temperature(80);
@@ -90,6 +94,9 @@ namespace CalvoRio.Aviation.Core.Tests
             Assert.Equal(new[] { "KMSP", "KORD" }, stations.ToMap().Keys.ToArray());
             Assert.True(msp.HasExtendedData);
             Assert.Equal("KMSP (Minneapolis, MN - US - Elevation: 840 feet - Latitude: 44.88, Longitude: -93.22)", msp.ToString(false));
+            // Equal copies are found in hash sets.
+            Assert.Contains(msp.Clone(), new HashSet<Station> { msp });
+            Assert.Contains(msp.LatitudeLongitude.Clone(), new HashSet<LatitudeLongitude> { msp.LatitudeLongitude });
         }
 
         [Theory]
@@ -106,6 +113,7 @@ namespace CalvoRio.Aviation.Core.Tests
         public void RefusesBadStationData()
         {
             Assert.Throws<ArgumentException>(() => new Station().Id = "KMSPX");
+            Assert.False(new Station().TrySetValue("KMSPX"));
             Assert.Throws<ArgumentException>(() => new Station("KMSP").StateId = "MNN");
             Assert.Throws<ArgumentException>(() => new Station("KMSP").CountryId = "U1");
         }
