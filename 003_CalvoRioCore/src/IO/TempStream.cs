@@ -145,15 +145,18 @@ namespace CalvoRio.Core.IO
         /// Appends the decoded data through outputStream.Write, which moves it to a file past the
         /// memory limit and marks it dirty.
         /// </summary>
-        public void DecodeToStream(TempStream outputStream)
-        {
-            using (var fromBase64Transform = new FromBase64Transform())
-            {
-                Read(new CryptoStream(Stream, fromBase64Transform, CryptoStreamMode.Read), (bytes, read) => outputStream.Write(bytes, 0, read) == read, 16384);
-            }
-        }
+        public void DecodeToStream(TempStream outputStream) => Decode((bytes, read) => outputStream.Write(bytes, 0, read) == read);
 
-        public void DecodeToStream(Stream outputStream)
+        public void DecodeToStream(Stream outputStream) => Decode((bytes, read) =>
+        {
+            outputStream.Write(bytes, 0, read);
+            return true;
+        });
+
+        /// <summary>
+        /// Hands each decoded chunk to callback, which returns false to stop.
+        /// </summary>
+        private void Decode(Func<byte[], int, bool> callback)
         {
             if (Length < 1)
                 return;
@@ -163,11 +166,7 @@ namespace CalvoRio.Core.IO
                 // Stream rewinds to 0, so decoding always covers the whole buffer no matter where
                 // the position was.
                 var cryptoStream = new CryptoStream(Stream, fromBase64Transform, CryptoStreamMode.Read);
-                Read(cryptoStream, (bytes, read) =>
-                {
-                    outputStream.Write(bytes, 0, read);
-                    return true;
-                }, 16384);
+                Read(cryptoStream, callback, 16384);
             }
         }
 
