@@ -220,7 +220,7 @@ namespace CalvoRio.Aviation.BuildLog.Forms
 		/// time picker; picker values outside those parts are ignored. Sub-second precision is
 		/// dropped.
 		/// </summary>
-		private static DateTime GetTimetamp(DateTimePicker date, DateTimePicker time)
+		private static DateTime GetTimestamp(DateTimePicker date, DateTimePicker time)
 		{
 			return new DateTime(date.Value.Year, date.Value.Month, date.Value.Day, time.Value.Hour, time.Value.Minute, time.Value.Second);
 		}
@@ -243,9 +243,9 @@ namespace CalvoRio.Aviation.BuildLog.Forms
 				// since the break started would be lost from BreakSeconds.
 				Entry.BreakSeconds = GetBreakMinutes() * 60;
 
-				Entry.StartTime = GetTimetamp(_startDate, _startTime);
+				Entry.StartTime = GetTimestamp(_startDate, _startTime);
 
-				Entry.StopTime = GetTimetamp(_stopDate, _stopTime);
+				Entry.StopTime = GetTimestamp(_stopDate, _stopTime);
 
 				// A session with no working time is refused: the error is shown and closing is
 				// cancelled, so the dialog stays open with the user's input intact.
