@@ -36,14 +36,14 @@ namespace CalvoRio.Aviation.BuildLog.Forms
                 var items = _data.Items;
                 // Rows are already sorted by name. A component with no entries still gets a row.
                 var report = Program.ActiveLog.GetReport();
-                foreach (var entry in report.ComponentReports)
+                foreach (var componentReport in report.ComponentReports)
                 {
-                    var subs = items.Add(entry.Name).SubItems;
-                    subs.Add(Program.FormatTimeSpan(entry.TotalTime));
+                    var subs = items.Add(componentReport.Name).SubItems;
+                    subs.Add(Program.FormatTimeSpan(componentReport.TotalTime));
                     // A component with no entries keeps its initial dates, so MaxValue and
                     // MinValue are shown.
-                    subs.Add(entry.StartDate.ToShortDateString());
-                    subs.Add(entry.StopDate.ToShortDateString());
+                    subs.Add(componentReport.StartDate.ToShortDateString());
+                    subs.Add(componentReport.StopDate.ToShortDateString());
                 }
 
                 // Sized after all rows are in, so the widths fit the longest text.
