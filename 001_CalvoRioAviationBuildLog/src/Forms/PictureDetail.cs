@@ -113,9 +113,9 @@ namespace CalvoRio.Aviation.BuildLog.Forms
             this.findPictureButton = new CalvoRio.WinForms.ShapeControls.StandardButton();
             this.notesGroup = new CalvoRio.WinForms.ShapeControls.GroupPanel();
             ((System.ComponentModel.ISupportInitialize)(this.leftArrow)).BeginInit();
-            ((System.Windows.Forms.Control)(this.notesGroup)).SuspendLayout();
+            this.notesGroup.SuspendLayout();
             ((System.ComponentModel.ISupportInitialize)(this._picture)).BeginInit();
-            base.SuspendLayout();
+            this.SuspendLayout();
             // 
             // aboutButton
             // 
@@ -211,10 +211,10 @@ namespace CalvoRio.Aviation.BuildLog.Forms
             this.Name = "PictureDetail";
             this.Text = "Picture Details";
             ((System.ComponentModel.ISupportInitialize)(this.leftArrow)).EndInit();
-            ((System.Windows.Forms.Control)(this.notesGroup)).ResumeLayout(false);
-            ((System.Windows.Forms.Control)(this.notesGroup)).PerformLayout();
+            this.notesGroup.ResumeLayout(false);
+            this.notesGroup.PerformLayout();
             ((System.ComponentModel.ISupportInitialize)(this._picture)).EndInit();
-            base.ResumeLayout(false);
+            this.ResumeLayout(false);
 
         }
 

@@ -97,7 +97,7 @@ namespace CalvoRio.Aviation.BuildLog.Forms
             this.columnHeader24 = new System.Windows.Forms.ColumnHeader();
             this.columnHeader25 = new System.Windows.Forms.ColumnHeader();
             this.reportPanel.SuspendLayout();
-            base.SuspendLayout();
+            this.SuspendLayout();
             // 
             // _data
             // 
@@ -226,7 +226,7 @@ namespace CalvoRio.Aviation.BuildLog.Forms
             this.ShowCancelButton = false;
             this.Text = "Report / Export";
             this.reportPanel.ResumeLayout(false);
-            base.ResumeLayout(false);
+            this.ResumeLayout(false);
 
         }
 
