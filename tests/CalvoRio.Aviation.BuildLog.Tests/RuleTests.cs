@@ -8,7 +8,7 @@ using Xunit;
 
 namespace CalvoRio.Aviation.BuildLog.Tests
 {
-	/// <summary>The rules the jobs rest on.</summary>
+	/// <summary>The rules the main window tests rest on.</summary>
 	public class RuleTests : Ui
 	{
 		/// <summary>

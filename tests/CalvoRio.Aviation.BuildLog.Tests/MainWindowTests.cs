@@ -14,10 +14,10 @@ using Xunit;
 namespace CalvoRio.Aviation.BuildLog.Tests
 {
 	/// <summary>Start, logs, entries, pictures, report and About, each through the main window as the program joins it.</summary>
-	public class JobTests : Ui
+	public class MainWindowTests : Ui
 	{
 		[Fact]
-		public void B1_MainStartsOnTheLogGiven()
+		public void MainStartsOnTheLogGiven()
 		{
 			var file = NewLog("start.xml", NewEntry("Wing", 0, 90)).FileName;
 			Program.ActiveLog = null;
@@ -35,7 +35,7 @@ namespace CalvoRio.Aviation.BuildLog.Tests
 		}
 
 		[Fact]
-		public void B2_StartANewLogThenReopenIt()
+		public void StartANewLogThenReopenIt()
 		{
 			Program.ActiveLog = null;
 			var file = PathOf("new.xml");
@@ -64,7 +64,7 @@ namespace CalvoRio.Aviation.BuildLog.Tests
 		}
 
 		[Fact]
-		public void B3_AddEntriesTypedBlankAndWithABreak()
+		public void AddEntriesTypedBlankAndWithABreak()
 		{
 			var picture = PathOf("rib.png");
 			var log = NewLog("add.xml", NewEntry("Wing", 0, 60));
@@ -95,7 +95,7 @@ namespace CalvoRio.Aviation.BuildLog.Tests
 		}
 
 		[Fact]
-		public void B4_EditEntryCancelThenOk()
+		public void EditEntryCancelThenOk()
 		{
 			var log = NewLog("edit.xml", NewEntry("Wing", 0, 60, notes: "Ribs"));
 			var before = File.ReadAllText(log.FileName);
@@ -130,7 +130,7 @@ namespace CalvoRio.Aviation.BuildLog.Tests
 		}
 
 		[Fact]
-		public void B5_DeleteEntryDropsItsComponent()
+		public void DeleteEntryDropsItsComponent()
 		{
 			var log = NewLog("delete.xml", NewEntry("Wing", 0, 60), NewEntry("Tail", 1, 60));
 			using (var main = ShowMain(log.FileName))
@@ -147,7 +147,7 @@ namespace CalvoRio.Aviation.BuildLog.Tests
 		}
 
 		[Fact]
-		public void B6_HeaderClicksSortEachColumnBothWays()
+		public void HeaderClicksSortEachColumnBothWays()
 		{
 			// No two entries share a value in any column.
 			var log = NewLog("sort.xml", NewEntry("Wing", 1, 30, 0, "b"), NewEntry("Flap", 0, 90, 600, "a", "p"), NewEntry("Tail", 2, 60, 60, "c", "p", "q"));
@@ -168,7 +168,7 @@ namespace CalvoRio.Aviation.BuildLog.Tests
 		}
 
 		[Fact]
-		public void B7_PicturesEditReplaceDeleteAndMissingPlaceholder()
+		public void PicturesEditReplaceDeleteAndMissingPlaceholder()
 		{
 			string rib = PathOf("rib.png"), jig = PathOf("jig.png"), missing = PathOf("missing.png");
 			using (var bitmap = new Bitmap(8, 8))
@@ -213,7 +213,7 @@ namespace CalvoRio.Aviation.BuildLog.Tests
 		}
 
 		[Fact]
-		public void B8_ReportPerComponentAndExport()
+		public void ReportPerComponentAndExport()
 		{
 			var log = NewLog("report.xml", NewEntry("Wing", 0, 90), NewEntry("Tail", 1, 60, 600), NewEntry("Wing", 3, 30));
 			using (var main = ShowMain(log.FileName))
@@ -237,7 +237,7 @@ namespace CalvoRio.Aviation.BuildLog.Tests
 		}
 
 		[Fact]
-		public void B9_AboutBoxFromTheMainWindow()
+		public void AboutBoxFromTheMainWindow()
 		{
 			using (var main = ShowMain(NewLog("about.xml").FileName))
 			{
