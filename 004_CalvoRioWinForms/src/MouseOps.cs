@@ -55,18 +55,18 @@ namespace CalvoRio.WinForms
 				var maxHeight = 0;
 				if(sizeMode == SizeModes.Bottom || sizeMode == SizeModes.Top)
 				{
-					AspectRatio = (float)StartingRectangle.Width / (float)StartingRectangle.Height;
-					var heightMod = (float)StartingRectangle.Height / (float)StartingRectangle.Width;
+					AspectRatio = (float)StartingRectangle.Width / StartingRectangle.Height;
+					var heightMod = (float)StartingRectangle.Height / StartingRectangle.Width;
 					maxWidth = Container.Width - StartingRectangle.Left;
-					maxHeight = (int)((float)maxWidth * heightMod);
+					maxHeight = (int)(maxWidth * heightMod);
 				}
 				else if(sizeMode == SizeModes.Left || sizeMode == SizeModes.Right)
 				{
 					// For Left and Right the ratio is height over width, because here x drives y.
-					AspectRatio = (float)StartingRectangle.Height / (float)StartingRectangle.Width;
-					var widthMod = (float)StartingRectangle.Width / (float)StartingRectangle.Height;
+					AspectRatio = (float)StartingRectangle.Height / StartingRectangle.Width;
+					var widthMod = (float)StartingRectangle.Width / StartingRectangle.Height;
 					maxHeight = Container.Height - StartingRectangle.Top;
-					maxWidth = (int)((float)maxHeight * widthMod);
+					maxWidth = (int)(maxHeight * widthMod);
 				}
 				if(AspectRatio != null)
 				{
@@ -125,7 +125,7 @@ namespace CalvoRio.WinForms
 				if(Mode == SizeModes.Bottom || Mode == SizeModes.Top)
 				{
 					//All movement is based on the change in 'y'
-					xMove = (int)((float)yMove * AspectRatio.Value);
+					xMove = (int)(yMove * AspectRatio.Value);
 					mode = mode.Add(SizeModes.Right);
 					if(Mode == SizeModes.Top)
 					{
@@ -137,7 +137,7 @@ namespace CalvoRio.WinForms
 				else
 				{
 					//All movement is based on the change in 'x'
-					yMove = (int)((float)xMove * AspectRatio.Value);
+					yMove = (int)(xMove * AspectRatio.Value);
 					mode = mode.Add(SizeModes.Bottom);
 					if(Mode == SizeModes.Left)
 					{
@@ -624,7 +624,7 @@ namespace CalvoRio.WinForms
 
 		public Rubberband(Control control, Point mouseLocation, Color lineColor, Action<MouseOperation, Point> hotTracking = null) : base(control, mouseLocation, hotTracking)
 		{
-			((ShapeOptions)LineOptions).PrimaryColor = lineColor;
+			LineOptions.PrimaryColor = lineColor;
 		}
 
 		public Rectangle LastRectangle { get; private set; }

@@ -241,7 +241,7 @@ namespace CalvoRio.WinForms.MiniApps
           throw new ArgumentOutOfRangeException(nameof(tool));
         }
 
-        tsmi.Image = (Image)StandardObjects.GetBitmap(image);
+        tsmi.Image = StandardObjects.GetBitmap(image);
 
         // The button shares the menu item's image and uses the menu item's Tag text as its
         // tooltip, so the Tag must hold a string.
@@ -257,7 +257,7 @@ namespace CalvoRio.WinForms.MiniApps
         InitMenuItem(tool);
       }
 
-      _menuExit.Image = (Image)StandardObjects.GetBitmap(StandardBitmaps.Exit);
+      _menuExit.Image = StandardObjects.GetBitmap(StandardBitmaps.Exit);
       // The form's Closing handler asks to save.
       _menuExit.Click += (sender, args) => { Form.Close(); };
 
@@ -487,7 +487,7 @@ namespace CalvoRio.WinForms.MiniApps
     private void UpdatePropertyGrid()
     {
       // The grid shows the selected item, or the whole design when nothing is selected.
-      PropertyGrid.SelectedObject = Designer.HasSelected ? (object)Designer.Selected : Designer.Shape;
+      PropertyGrid.SelectedObject = Designer.HasSelected ? Designer.Selected : Designer.Shape;
     }
 
     private void UpdateText()

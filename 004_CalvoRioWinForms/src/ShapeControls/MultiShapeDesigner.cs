@@ -34,7 +34,7 @@ namespace CalvoRio.WinForms.ShapeControls
 
     public MultiShapeDesigner()
     {
-      ((Shape)Shape).ShouldSerializeRectangleEx = true;
+      Shape.ShouldSerializeRectangleEx = true;
 
       // The designer host gets no context menu and no shape icons.
       if (Constants.IsDesignMode)
@@ -119,7 +119,7 @@ namespace CalvoRio.WinForms.ShapeControls
     {
       var shape = attributes.CreateShape();
       // New shapes from attributes start centered in the designer's rectangle.
-      shape.Rectangle = ((Shape)Shape).Rectangle.Align(shape.Rectangle, ContentAlignment.MiddleCenter);
+      shape.Rectangle = Shape.Rectangle.Align(shape.Rectangle, ContentAlignment.MiddleCenter);
 
       return AddChild(shape, @select);
     }
@@ -179,7 +179,7 @@ namespace CalvoRio.WinForms.ShapeControls
         FileName = null;
         Selected = null;
         if (setSizeToDefault)
-          Size = ((Shape)Shape).Attributes.Size;
+          Size = Shape.Attributes.Size;
         IsDirty          = false;
       });
     }
@@ -538,7 +538,7 @@ namespace CalvoRio.WinForms.ShapeControls
         // Size is not reset to the default here, because it is taken from the file next.
         Clear( false );
         Shape.Shapes = container.Shapes;
-        Size         = ((Shape)container).Rectangle.Size;
+        Size         = container.Rectangle.Size;
         FileName     = fileName;
         IsDirty      = false;
       });

@@ -40,7 +40,7 @@ namespace CalvoRio.WinForms.ShapeControls
 						ProgressBar = new ProgressBarEx
 						{
 							Anchor = AnchorStyles.Top | AnchorStyles.Right,
-							BackColor = ((ShapeOptions)CalvoRio.Drawing.Shapes.Controls.SmallLabel.DefaultAttributes.FillOptions).PrimaryColor
+							BackColor = CalvoRio.Drawing.Shapes.Controls.SmallLabel.DefaultAttributes.FillOptions.PrimaryColor
 						};
 
 						// Positioned before adding so it never appears at its default bounds.
