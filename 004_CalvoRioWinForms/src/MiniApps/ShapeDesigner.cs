@@ -139,7 +139,7 @@ namespace CalvoRio.WinForms.MiniApps
       PropertyGrid.RefreshControl = Designer;
       // Types that cannot be bound while loading a design come back as MissingLabel, so an open
       // still succeeds when a shape type is not found.
-      Singleton<SerializationBinder>.Instance.BindType += (s, s1) => typeof(MissingLabel);
+      Singleton<SerializationBinder>.Instance.BindType += (assemblyName, typeName) => typeof(MissingLabel);
       // Any change in the designer refreshes the property grid and the enabled state of every
       // tool.
       Designer.StateChanged += d => {
@@ -450,18 +450,18 @@ namespace CalvoRio.WinForms.MiniApps
       void Hook(object o)
       {
         if (o is ToolStripMenuItem tsmi) {
-          if (tsmi.Tag is string s) {
+          if (tsmi.Tag is string text) {
             tsmi.MouseEnter += (sender, args) => {
               // MouseEnter is checked against Selected so the text only changes for the item
               // actually highlighted.
               if (tsmi.Selected)
-                StatusBar.Text = s;
+                StatusBar.Text = text;
             };
           }
 
           if (tsmi.HasDropDownItems) {
-            foreach (object o1 in tsmi.DropDownItems)
-              Hook(o1);
+            foreach (object item in tsmi.DropDownItems)
+              Hook(item);
           }
         }
       }

@@ -62,16 +62,16 @@ namespace CalvoRio.WinForms.ShapeControls
       ToolStripMenuItemEx groupItemParent = null;
       var r = new Rectangle(Point.Empty, new Size(shapeIconSize, shapeIconSize));
 
-      Singleton<ShapeManager>.Instance.Enum((sa, groupName, shortName) =>
+      Singleton<ShapeManager>.Instance.Enum((attributes, groupName, shortName) =>
       {
         if (groupName != null)
         {
           groupItemParent = new ToolStripMenuItemEx(groupName);
           DefaultContextMenuShapes.DropDownItems.Add(groupItemParent);
         }
-        var s    = sa.CreateShape();
-        s.Rectangle = r;
-        var item = new ToolStripMenuItemEx(shortName, Screenshot(s), delegate(object sender, EventArgs e)
+        var icon = attributes.CreateShape();
+        icon.Rectangle = r;
+        var item = new ToolStripMenuItemEx(shortName, Screenshot(icon), delegate(object sender, EventArgs e)
         {
           // Opened from the context menu, the new shape keeps its own size and takes its top-left
           // corner from the click point. Otherwise the attributes overload centers it in the
@@ -83,9 +83,9 @@ namespace CalvoRio.WinForms.ShapeControls
             AddChild(toAdd);
           }
           else
-            AddChild(sa);
+            AddChild(attributes);
         })
-        { Tag = sa };
+        { Tag = attributes };
 
         // Each Add item goes into the most recent group submenu. The first entry ShapeManager
         // enumerates must therefore carry a group name, or groupItemParent is still null.
@@ -437,14 +437,14 @@ namespace CalvoRio.WinForms.ShapeControls
           MouseOperation = new ShapeSizer(this, e.Location, Selected, sizeMode, (sender, mouseLocation) => { SetMouseStatus( mouseLocation ); Refresh(); });
           MouseOperation.Stopped += (sender, success) =>
           {
-            var ss = (ShapeSizer)sender;
-            var s  = Selected;
+            var sizer    = (ShapeSizer)sender;
+            var selected = Selected;
             // A cancelled resize puts back the starting location and size. The shape is marked
             // dirty only if the location or size differs from where the resize started.
             if (!success)
-              s.Rectangle = ss.StartingRectangle;
-            else if (s.Rectangle.Location != ss.StartingRectangle.Location ||
-                     s.Rectangle.Size != ss.StartingRectangle.Size)
+              selected.Rectangle = sizer.StartingRectangle;
+            else if (selected.Rectangle.Location != sizer.StartingRectangle.Location ||
+                     selected.Rectangle.Size != sizer.StartingRectangle.Size)
               IsDirty = true;
           };
         }
@@ -796,9 +796,9 @@ namespace CalvoRio.WinForms.ShapeControls
 
     private void SetMouseStatus( Point mouse, Point? shapePosition = null, Size? rubberBandSize = null )
     {
-      var ev   = MouseStatusChanged;
+      var handler = MouseStatusChanged;
       // Message formatting is skipped when nothing would show it.
-      if (ev == null && StatusBar == null)
+      if (handler == null && StatusBar == null)
         return;
 
       var msgs = new List<string> { string.Format( Resources.MouseLocationFormat, mouse.X, mouse.Y ) };
@@ -817,7 +817,7 @@ namespace CalvoRio.WinForms.ShapeControls
         msgs.Add( string.Format( Resources.SelectionSizeFormat, rubberBandSize.Value.Width, rubberBandSize.Value.Height ) );
 
       StatusBar?.SetMultiPart( msgs, "  |  " );
-      ev?.Invoke( this, msgs );
+      handler?.Invoke( this, msgs );
     }
 
     /// <summary>
