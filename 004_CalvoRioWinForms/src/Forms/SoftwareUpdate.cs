@@ -83,8 +83,8 @@ namespace CalvoRio.WinForms.Forms
 			if ( (SelectedPackage.Version < Constants.AppVersion) && (this.ShowMessageBox( Properties.Resources.PromptDownloadOlderVersion, MessageBoxButtons.YesNo, MessageBoxIcon.Question ) == DialogResult.No) )
 				return;
 
-			var sb = SelectedPackage.DownloadUri.AbsolutePath;
-			_saveFileDialog.FileName = sb.Substring( sb.LastIndexOf( '/' ) + 1 );
+			var path = SelectedPackage.DownloadUri.AbsolutePath;
+			_saveFileDialog.FileName = path.Substring( path.LastIndexOf( '/' ) + 1 );
 
 			if ( _saveFileDialog.ShowDialog( this ) != DialogResult.OK )
 				return;
@@ -166,21 +166,21 @@ namespace CalvoRio.WinForms.Forms
 
 			_packages.BeginUpdate();
 
-			var e2 = this.ShowWaitCursor( () =>
+			var error = this.ShowWaitCursor( () =>
 			{
-				var children = _packages.Items;
+				var items = _packages.Items;
 				var packageName = AlternatePackageName ?? Constants.PackageName;
 
 				foreach ( var pkg in NeedPackagesCallback != null ? NeedPackagesCallback( packageName ) : WebUtilityEx.GetAllPackages( packageName, 30000 ) )
 				{
-					var l = children.Add( pkg.Version.ToString() );
-					l.Tag = pkg;
-					l.SubItems.AddRange( new[] { pkg.Date.ToShortDateString(), $"{pkg.Size / 1024} KB", pkg.ReleaseNotes } );
+					var item = items.Add( pkg.Version.ToString() );
+					item.Tag = pkg;
+					item.SubItems.AddRange( new[] { pkg.Date.ToShortDateString(), $"{pkg.Size / 1024} KB", pkg.ReleaseNotes } );
 				}
 
 				_packages.AutoSizeColumns();
 
-				if ( children.Count > 0 )
+				if ( items.Count > 0 )
 					_packages.Items[ 0 ].Selected = true;
 
 				while ( DateTime.Now < minEndTime )
@@ -190,8 +190,8 @@ namespace CalvoRio.WinForms.Forms
 			_packages.EndUpdate();
 			SetStatus();
 
-			if ( e2 != null )
-				this.ShowException( e2, GetDisplayText( Properties.Resources.ErrorFailedDownloadSoftwareInformation ) );
+			if ( error != null )
+				this.ShowException( error, GetDisplayText( Properties.Resources.ErrorFailedDownloadSoftwareInformation ) );
 		}
 
 		private void PackageDoubleClicked( object sender, EventArgs e ) {
