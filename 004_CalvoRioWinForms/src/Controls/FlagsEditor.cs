@@ -53,14 +53,14 @@ namespace CalvoRio.WinForms.Controls
                 _enumValue    = value;
                 _enumType     = value.GetType();
                 int valueAsInt = (int) Enum.ToObject(_enumType, _enumValue);
-                var values    = Enum.GetNames(_enumType);
+                var names     = Enum.GetNames(_enumType);
                 var eValues   = Enum.GetValues(_enumType);
 
-                for (int i = 0; i < values.Length; i++)
+                for (int i = 0; i < names.Length; i++)
                 {
                     // All, Default and None are combinations, not single flags, so they get no
                     // check box.
-                    if (values[i] != All && values[i] != Default && values[i] != None)
+                    if (names[i] != All && names[i] != Default && names[i] != None)
                     {
                         bool check  = false;
                         int  eValue = (int) eValues.GetValue(i);
@@ -72,7 +72,7 @@ namespace CalvoRio.WinForms.Controls
                             check = true;
                         }
 
-                        Items.Add(values[i], check);
+                        Items.Add(names[i], check);
                     }
                 }
             }
@@ -85,20 +85,20 @@ namespace CalvoRio.WinForms.Controls
             {
                 base.OnItemCheck(ice);
 
-                string strItem     = (string) Items[ice.Index];
-                int    originalValue = Value;
-                int    calOriginal   = (int) Enum.Parse(_enumType, strItem);
+                string itemName  = (string) Items[ice.Index];
+                int    newValue  = Value;
+                int    itemValue = (int) Enum.Parse(_enumType, itemName);
 
                 if (ice.NewValue == CheckState.Checked)
                 {
-                    originalValue |= calOriginal;
+                    newValue |= itemValue;
                 }
                 else
                 {
-                    originalValue &= ~calOriginal;
+                    newValue &= ~itemValue;
                 }
 
-                _enumValue = (Enum) originalValue.ChangeDataType(_enumType);
+                _enumValue = (Enum) newValue.ChangeDataType(_enumType);
             }
 
             public int Value => (int) Enum.ToObject(_enumType, _enumValue);
