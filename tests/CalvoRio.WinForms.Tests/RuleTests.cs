@@ -11,7 +11,7 @@ using Resources = CalvoRio.WinForms.Properties.Resources;
 namespace CalvoRio.WinForms.Tests
 {
     /// <summary>
-    /// The rules and error paths the jobs rest on.
+    /// The rules and error paths the forms and controls rest on.
     /// </summary>
     public class RuleTests
     {

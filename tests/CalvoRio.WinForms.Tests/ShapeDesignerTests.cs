@@ -75,7 +75,7 @@ namespace CalvoRio.WinForms.Tests
         }
 
         [Fact]
-        public void W4_AddAndRemoveWithAndWithoutChildren()
+        public void AddAndRemoveWithAndWithoutChildren()
         {
             var sd = Open(out var form);
             using (form)
@@ -103,7 +103,7 @@ namespace CalvoRio.WinForms.Tests
         }
 
         [Fact]
-        public void W4_SelectMoveResizeAndEditInThePropertyGrid()
+        public void SelectMoveResizeAndEditInThePropertyGrid()
         {
             var sd = Open(out var form);
             using (form)
@@ -149,7 +149,7 @@ namespace CalvoRio.WinForms.Tests
         }
 
         [Fact]
-        public void W4_CutCopyAndPasteThroughTheClipboard()
+        public void CutCopyAndPasteThroughTheClipboard()
         {
             var sd = Open(out var form);
             using (form)
@@ -179,7 +179,7 @@ namespace CalvoRio.WinForms.Tests
         }
 
         [Fact]
-        public void W4_AFailedCutStillLetsTheMenusFollowTheSelection()
+        public void AFailedCutStillLetsTheMenusFollowTheSelection()
         {
             var sd = Open(out var form);
             using (form)
@@ -196,7 +196,7 @@ namespace CalvoRio.WinForms.Tests
         }
 
         [Fact]
-        public void W4_BringToFrontAndSendToBack()
+        public void BringToFrontAndSendToBack()
         {
             var sd = Open(out var form);
             using (form)
@@ -214,7 +214,7 @@ namespace CalvoRio.WinForms.Tests
         }
 
         [Fact]
-        public void W4_MakeInvisibleAndShowInvisible()
+        public void MakeInvisibleAndShowInvisible()
         {
             var sd = Open(out var form);
             using (form)
@@ -235,7 +235,7 @@ namespace CalvoRio.WinForms.Tests
         }
 
         [Fact]
-        public void W4_NewSaveOpenAndRecentFiles()
+        public void NewSaveOpenAndRecentFiles()
         {
             var sd = Open(out var form);
             using (form)
@@ -268,7 +268,7 @@ namespace CalvoRio.WinForms.Tests
         }
 
         [Fact]
-        public void W4_LayoutAndRecentFilesRememberedBetweenRuns()
+        public void LayoutAndRecentFilesRememberedBetweenRuns()
         {
             var path = Path.Combine(_dir, "b.design");
             var sd = Open(out var form);
@@ -295,7 +295,7 @@ namespace CalvoRio.WinForms.Tests
         }
 
         [Fact]
-        public void W4_OpenRejectsANonDesignAndLoadsAVanishedTypeAsMissingLabel()
+        public void OpenRejectsANonDesignAndLoadsAVanishedTypeAsMissingLabel()
         {
             var sd = Open(out var form);
             using (form)

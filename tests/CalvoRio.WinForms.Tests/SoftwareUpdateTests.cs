@@ -138,7 +138,7 @@ namespace CalvoRio.WinForms.Tests
         private static string Rows(SoftwareUpdate update) => string.Join(";", Ui.Find<ListView>(update, "_packages").Items.Cast<ListViewItem>().Select(i => $"{i.Text},{i.Selected}"));
 
         [Fact]
-        public void W2_AboutChecksForUpdatesAndDownloadsTheNewestRelease()
+        public void AboutChecksForUpdatesAndDownloadsTheNewestRelease()
         {
             var dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())).FullName;
             var saveAs = Path.Combine(dir, "AircraftBuildLog-2.txt");
@@ -168,7 +168,7 @@ namespace CalvoRio.WinForms.Tests
         }
 
         [Fact]
-        public void W2_FirmwareModeHandsTheVerifiedStreamToTheCallback()
+        public void FirmwareModeHandsTheVerifiedStreamToTheCallback()
         {
             byte[] received = null;
             using (var update = new SoftwareUpdate((u, stream) => { received = stream.ToArray(); return true; }, "AircraftBuildLog"))
@@ -184,7 +184,7 @@ namespace CalvoRio.WinForms.Tests
         }
 
         [Fact]
-        public void W2_FirmwareCallbackThatThrowsLeavesTheDialogClosable()
+        public void FirmwareCallbackThatThrowsLeavesTheDialogClosable()
         {
             using (var update = new SoftwareUpdate((u, stream) => throw new IOException("device gone"), "AircraftBuildLog"))
             {
@@ -202,7 +202,7 @@ namespace CalvoRio.WinForms.Tests
         [Theory]
         [InlineData(true)]
         [InlineData(false)]
-        public void W2_WrongHashOrUnreachableServerShowsItsError(bool reachable)
+        public void WrongHashOrUnreachableServerShowsItsError(bool reachable)
         {
             var good = File.ReadAllText(Path.Combine(UpdateServer.Site, "Software/Releases.txt"));
             _server.Releases = good.Replace(new Hash().FromFile(Path.Combine(UpdateServer.Site, "Software/AircraftBuildLog-2.txt")), new string('0', 64));

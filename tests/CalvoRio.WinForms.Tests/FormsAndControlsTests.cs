@@ -24,10 +24,10 @@ namespace CalvoRio.WinForms.Tests
     /// <summary>
     /// Forms, shape and input controls, mouse operations and text formats, through the real forms and controls.
     /// </summary>
-    public class JobTests
+    public class FormsAndControlsTests
     {
         [Fact]
-        public void W1_ModalFormShortcutsEnterEscapeAndControlAtPoint()
+        public void ModalFormShortcutsEnterEscapeAndControlAtPoint()
         {
             Ui.Init();
             using (var f = new TestDialog { StartPosition = FormStartPosition.Manual, Location = new Point(300, 200), ClientSize = new Size(400, 200) })
@@ -81,7 +81,7 @@ namespace CalvoRio.WinForms.Tests
         [Theory]
         [InlineData(LicenseTypes.Free)]
         [InlineData(LicenseTypes.Commercial)]
-        public void W1_AboutShowsTitleVersionAndLicence(LicenseTypes licence)
+        public void AboutShowsTitleVersionAndLicence(LicenseTypes licence)
         {
             Ui.Init(licence);
             using (var about = Ui.Shown(new About()))
@@ -98,7 +98,7 @@ namespace CalvoRio.WinForms.Tests
         }
 
         [Fact]
-        public void W3_ShapeControlsDrawCollapseAndShowStatus()
+        public void ShapeControlsDrawCollapseAndShowStatus()
         {
             Ui.Init();
             using (var f = Ui.Shown(new TestDialog { ClientSize = new Size(600, 400) }))
@@ -175,7 +175,7 @@ namespace CalvoRio.WinForms.Tests
         }
 
         [Fact]
-        public void W5_InputFieldListCountdownAndFlagsControls()
+        public void InputFieldListCountdownAndFlagsControls()
         {
             Ui.Init();
             using (var f = Ui.Shown(new TestDialog { ClientSize = new Size(600, 400) }))
@@ -223,7 +223,7 @@ namespace CalvoRio.WinForms.Tests
         }
 
         [Fact]
-        public void W6_MouseOperationsScreenshotAndRecentFiles()
+        public void MouseOperationsScreenshotAndRecentFiles()
         {
             Ui.Init();
             using (var f = Ui.Shown(new TestDialog { ClientSize = new Size(400, 300) }))
@@ -286,7 +286,7 @@ namespace CalvoRio.WinForms.Tests
         [InlineData(TextFormatFlags.Right | TextFormatFlags.VerticalCenter, ContentAlignment.MiddleRight, StringAlignment.Far, StringAlignment.Center)]
         [InlineData(TextFormatFlags.HorizontalCenter | TextFormatFlags.Bottom, ContentAlignment.BottomCenter, StringAlignment.Center, StringAlignment.Far)]
         [InlineData(TextFormatFlags.Left, ContentAlignment.TopLeft, StringAlignment.Near, StringAlignment.Near)]
-        public void W7_TextFormatConversionsAndAspectRatio(TextFormatFlags flags, ContentAlignment alignment, StringAlignment horizontal, StringAlignment vertical)
+        public void TextFormatConversionsAndAspectRatio(TextFormatFlags flags, ContentAlignment alignment, StringAlignment horizontal, StringAlignment vertical)
         {
             Assert.Equal(alignment, WinFormUtility.ContentAlignmentFromTextFormat(flags));
             using (var format = WinFormUtility.TextFormatFlagsToStringFormat(flags | TextFormatFlags.EndEllipsis | TextFormatFlags.NoPrefix | TextFormatFlags.SingleLine))
