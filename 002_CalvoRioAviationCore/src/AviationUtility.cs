@@ -121,7 +121,7 @@ namespace CalvoRio.Aviation.Core
             return results;
         }
 
-        public static SpeedUnits ConvertToSpeedpeedUnit(UnitsOfMeasurement unit, SpeedUnits defaultValue = SpeedUnits.Unknown)
+        public static SpeedUnits ConvertToSpeedUnit(UnitsOfMeasurement unit, SpeedUnits defaultValue = SpeedUnits.Unknown)
         {
             // Only speed members are mapped. Anything else returns the default rather than
             // throwing.
@@ -381,13 +381,13 @@ namespace CalvoRio.Aviation.Core
             return result;
         }
 
-        public static string GetPrecipitationModifierCode(PrecipitationModifiers mod)
+        public static string GetPrecipitationModifierCode(PrecipitationModifiers modifier)
         {
             // Moderate, Unknown and any other value return null, because moderate intensity is
             // written with no prefix.
             string results = null;
 
-            switch (mod)
+            switch (modifier)
             {
                 case PrecipitationModifiers.Light:
                     results = PrecipitationModifierLight;
