@@ -13,7 +13,7 @@ namespace CalvoRio.Aviation.Core
 		/// </summary>
 		public static bool CheckPressure(BarometricPressure pressure, bool throwException = true)
 		{
-			bool rv = pressure.InchesOfMercury > 0.0000000001d;
+			bool rv = pressure.InchesOfMercury > Pressure.MinPressure;
 
 			if (!rv && throwException)
 			{
@@ -23,12 +23,12 @@ namespace CalvoRio.Aviation.Core
 			return rv;
 		}
 
-		public static Altitude GetAltitude(Temperature temp, BarometricPressure pressure, AltimeterSetting altimeterSetting = null)
+		public static Altitude GetAltitude(Temperature temperature, BarometricPressure pressure, AltimeterSetting altimeterSetting = null)
 		{
 			CheckPressure(pressure, true);
 
 			// With no altimeter setting, the standard 1013.25 millibars is used as the reference.
-			double altimeterMillibars = 1013.25d;
+			double altimeterMillibars = BarometricPressure.StandardMillibars;
 
 			if (altimeterSetting != null)
 			{
@@ -38,10 +38,10 @@ namespace CalvoRio.Aviation.Core
 			// Hypsometric form: each ratio of reference to station pressure is raised to 0.1902,
 			// then scaled by temperature over a lapse rate of 0.0065 K per meter. The result in
 			// meters is converted to feet.
-			return new Altitude(MathEx.MetersToFeet(((Pow((altimeterMillibars / pressure.Millibars), 0.19022256039566293d)) - 1.0d) * temp.Kelvin / 0.0065d));
+			return new Altitude(MathEx.MetersToFeet(((Pow((altimeterMillibars / pressure.Millibars), 0.19022256039566293d)) - 1.0d) * temperature.Kelvin / 0.0065d));
 		}
 
-		public static Altitude GetDensityAltitude(BarometricPressure pressure, Temperature temp, Temperature dewPoint)
+		public static Altitude GetDensityAltitude(BarometricPressure pressure, Temperature temperature, Temperature dewPoint)
 		{
 			CheckPressure(pressure, true);
 
@@ -57,10 +57,10 @@ namespace CalvoRio.Aviation.Core
 			var vaporPressure = 6.11d * Pow(10, factor);
 			// Virtual temperature accounts for moist air being lighter than dry air, which raises
 			// the density altitude.
-			var virtualTemperature = temp.Kelvin / (1.0d - vaporPressure / pressure.Millibars * 0.378d);
-			var virtualTemperature2 = new Temperature { Kelvin = virtualTemperature };
+			var virtualKelvin = temperature.Kelvin / (1.0d - vaporPressure / pressure.Millibars * 0.378d);
+			var virtualTemperature = new Temperature { Kelvin = virtualKelvin };
 
-			factor = 17.326d * pressure.InchesOfMercury / virtualTemperature2.Rankine;
+			factor = 17.326d * pressure.InchesOfMercury / virtualTemperature.Rankine;
 			return new Altitude(145366.0d * (1.0d - Pow(factor, 0.235d)));
 		}
 
@@ -72,9 +72,9 @@ namespace CalvoRio.Aviation.Core
 			var e = (humidity.Value * 0.01d) * 6.112d * Exp((17.62d * celcius) / (celcius + 243.12d));
 			var cNumerator = 243.12d * Log(e) - 440.1d;
 			var cDenominator = 19.43d - Log(e);
-			var cVal = cNumerator / cDenominator;
+			var dewPointCelcius = cNumerator / cDenominator;
 
-			return new Temperature(cVal.CelciusToFahrenheit());
+			return new Temperature(dewPointCelcius.CelciusToFahrenheit());
 		}
 
 		public static void GetGreatCircle(LatitudeLongitude origin, LatitudeLongitude destination, out Direction initialCourse, out Direction finalCourse, out Distance distance)
@@ -178,7 +178,7 @@ namespace CalvoRio.Aviation.Core
 			CheckPressure(pressure, true);
 
 			// At 1013.25 millibars this gives 0 ft; lower pressure gives a positive altitude.
-			return new Altitude((1.0d - Pow(pressure.Millibars / 1013.25d, 0.190284d)) * 145366.45d);
+			return new Altitude((1.0d - Pow(pressure.Millibars / BarometricPressure.StandardMillibars, 0.190284d)) * 145366.45d);
 		}
 
 		public static TrueAirspeed GetTrueAirspeed(Airspeed calibratedAirspeed, Altitude densityAltitude)
@@ -212,18 +212,18 @@ namespace CalvoRio.Aviation.Core
 
 		public static Temperature GetWindChill(Temperature temperature, Speed windSpeed)
 		{
-			var outRangeWindChill = temperature;
+			var windChill = temperature;
 			var mph = windSpeed.MilesPerHour;
-			var fTemp = temperature.Fahrenheit;
+			var fahrenheit = temperature.Fahrenheit;
 
 			// The formula applies only with wind and below 76 °F; otherwise the same temperature
 			// instance is returned, not a copy.
-			if (mph > 0.0d && fTemp < 76.0)
+			if (mph > 0.0d && fahrenheit < 76.0)
 			{
-				outRangeWindChill = new Temperature(35.74d + 0.6215d * fTemp - 35.75d * Pow(mph, 0.16d) + 0.4275d * fTemp * Pow(mph, 0.16d));
+				windChill = new Temperature(35.74d + 0.6215d * fahrenheit - 35.75d * Pow(mph, 0.16d) + 0.4275d * fahrenheit * Pow(mph, 0.16d));
 			}
 
-			return outRangeWindChill;
+			return windChill;
 		}
 	}
 }
