@@ -307,31 +307,31 @@ namespace CalvoRio.Aviation.Core
                     var skyCondition = start.SkyConditions[j];
                     skyCondition.CloudBase.Feet += skyConditionDelta.CloudBase;
                     skyConditionDelta.CurrentCloudCoverage += skyConditionDelta.CloudCoverage;
-                    var actual = (int)Math.Round(skyConditionDelta.CurrentCloudCoverage);
+                    var coverage = (int)Math.Round(skyConditionDelta.CurrentCloudCoverage);
                     // Rounded coverage is held to 1..7 (Clear to Obscured), so an interpolated layer
                     // never becomes Unknown.
-                    if (actual < 1)
+                    if (coverage < (int)CloudCoverages.Clear)
                     {
-                        actual = 1;
+                        coverage = (int)CloudCoverages.Clear;
                     }
-                    else if (actual > 7)
+                    else if (coverage > (int)CloudCoverages.Obscured)
                     {
-                        actual = 7;
+                        coverage = (int)CloudCoverages.Obscured;
                     }
-                    skyCondition.CloudCoverage = (CloudCoverages)actual;
+                    skyCondition.CloudCoverage = (CloudCoverages)coverage;
                 }
 
                 // Compares only weather content, leaving out time, so unchanged minutes are
                 // skipped.
-                var sameAsLast = start.ToInterpolatedString();
-                if (sameAsLast != last)
+                var current = start.ToInterpolatedString();
+                if (current != last)
                 {
                     // A clone is stored because the working copy keeps being changed on later
                     // minutes.
                     var toAdd = start.Clone(true);
                     toAdd.Station = station;
                     result.Add(toAdd);
-                    last = sameAsLast;
+                    last = current;
                 }
             }
             
@@ -501,7 +501,7 @@ namespace CalvoRio.Aviation.Core
                         continue;
                     }
 
-                    if (result.TryResult(part, letters))
+                    if (result.TryPresentWeather(part, letters))
                     {
                         continue;
                     }
@@ -560,7 +560,7 @@ namespace CalvoRio.Aviation.Core
             return result;
         }
 
-        private bool TryResult(string value, string letters)
+        private bool TryPresentWeather(string value, string letters)
         {
             var weatherConditions = new WeatherConditions();
             if (weatherConditions.Parse(value, letters))
@@ -703,21 +703,21 @@ namespace CalvoRio.Aviation.Core
 
             builder.Append(", pressure altitude");
             Calculator.GetPressureAltitude(AltimeterSetting).ToReadableFeet(builder, includeMetricSystem);
-            Altitude da = null;
+            Altitude densityAltitude = null;
             // Density altitude is optional: if it fails, the text is just left out.
             Utility.Try(() =>
             {
-                da = Calculator.GetDensityAltitude(AltimeterSetting, Temperature, DewPoint);
+                densityAltitude = Calculator.GetDensityAltitude(AltimeterSetting, Temperature, DewPoint);
                 builder.Append(", density altitude");
-                da.ToReadableFeet(builder, includeMetricSystem, null, true);
+                densityAltitude.ToReadableFeet(builder, includeMetricSystem, null, true);
             }, false);
-            if (da != null && !Station.Elevation.Feet.IsZero())
+            if (densityAltitude != null && !Station.Elevation.Feet.IsZero())
             {
                 builder.Append(", density altitude at station");
-                // Changes the da instance, so the plain density altitude must be written out
+                // Changes the density altitude instance, so its plain value must be written out
                 // before this.
-                da.Feet += Station.Elevation.Feet;
-                da.ToReadableFeet(builder, includeMetricSystem);
+                densityAltitude.Feet += Station.Elevation.Feet;
+                densityAltitude.ToReadableFeet(builder, includeMetricSystem);
             }
 
             builder.Append(".");
