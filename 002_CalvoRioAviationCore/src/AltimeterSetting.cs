@@ -73,20 +73,20 @@ namespace CalvoRio.Aviation.Core
 				switch(letters[0])
 				{
 					case 'A':
-						double result;
+						double hundredthsOfInches;
 
-						if(double.TryParse(numbers, out result))
+						if(double.TryParse(numbers, out hundredthsOfInches))
 						{
-							InchesOfMercury = result * 0.01d;
+							InchesOfMercury = hundredthsOfInches * 0.01d;
 							rv = true;							
 						}
 						break;
 					case 'Q':
-						double result2;
+						double millibars;
 
-						if (double.TryParse(numbers, out result2))
+						if (double.TryParse(numbers, out millibars))
 						{
-							Millibars = result2;
+							Millibars = millibars;
 							rv = true;							
 						}
 						break;

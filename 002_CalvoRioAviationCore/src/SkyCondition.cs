@@ -124,9 +124,9 @@ namespace CalvoRio.Aviation.Core
           {
             // The number is given in hundreds of feet: "BKN025" gives 2500 feet. If the number
             // cannot be parsed the base stays 0, but the parse still succeeds.
-            if (double.TryParse(numbers, out double tempCloudBase))
+            if (double.TryParse(numbers, out double hundredsOfFeet))
             {
-              temp.CloudBase.Feet = tempCloudBase * 100;
+              temp.CloudBase.Feet = hundredsOfFeet * 100;
             }
 
             // "TCU" is checked first. Because "CBMAM" does not end in "CB", it reaches its own
