@@ -11,7 +11,7 @@ namespace CalvoRio.Aviation.Core
 		{
 		}
 
-		protected LatLonBase(double longitude) : base(longitude)
+		protected LatLonBase(double degrees) : base(degrees)
 		{
 		}
 
@@ -76,17 +76,17 @@ namespace CalvoRio.Aviation.Core
 
 		public string ToDegreesMinutesSeconds()
 		{
-			var rv = Value;
+			var value = Value;
 			// The hemisphere letter comes from the sign; the digits below use the absolute value.
-			string direction = IsLatitude ? (rv < 0 ? "S" : "N") : (rv < 0 ? "W" : "E");
+			string direction = IsLatitude ? (value < 0 ? "S" : "N") : (value < 0 ? "W" : "E");
 
 			// Seconds must be written as whole numbers, so the total is rounded to the nearest
 			// second first; 60 seconds then carry into the minutes and 60 minutes into the degrees.
-			rv = Round(Abs(rv) * 3600);
+			value = Round(Abs(value) * 3600);
 
-			var degrees = Floor(rv / 3600);
-			var minutes = Floor(rv % 3600 / 60);
-			var seconds = rv % 60;
+			var degrees = Floor(value / 3600);
+			var minutes = Floor(value % 3600 / 60);
+			var seconds = value % 60;
 
 			return string.Format("{0}{1}{2:00}{3}{4:00}{5}", new object[] {
 													degrees,
