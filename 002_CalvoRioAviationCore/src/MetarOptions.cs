@@ -21,7 +21,7 @@ namespace CalvoRio.Aviation.Core
         /// </summary>
         public MetarOptions Clone()
         {
-            var result = new MetarOptions
+            return new MetarOptions
             {
                 DistanceFromFlightPath = DistanceFromFlightPath,
                 EnableInterpolations = EnableInterpolations,
@@ -30,7 +30,6 @@ namespace CalvoRio.Aviation.Core
                 EnableRawMetars = EnableRawMetars,
                 HoursBeforeNow = HoursBeforeNow
             };
-            return result;
         }
         public event Action<MetarOptions> OptionsChanged;
         public uint DistanceFromFlightPath

@@ -212,12 +212,12 @@ namespace CalvoRio.Aviation.Core
       options = GetOptions(options);
       foreach (string id in ids)
       {
-        string id2 = id;
+        string requestId = id;
         if (isStateList)
-          id2 = "@" + id2;
+          requestId = "@" + requestId;
         try
         {
-          rawMetars.AddRange(GetRawMetars(id2, options.HoursBeforeNow));
+          rawMetars.AddRange(GetRawMetars(requestId, options.HoursBeforeNow));
         }
         catch
         {
