@@ -260,7 +260,7 @@ namespace CalvoRio.Aviation.Core
 				{
 					fraction = $"{numeratorValue}/{denominatorValue}";
 
-					distance = wholeMiles + ((double)numeratorValue / (double)denominatorValue);
+					distance = wholeMiles + ((double)numeratorValue / denominatorValue);
 				}
 
 				else
