@@ -38,10 +38,10 @@ namespace CalvoRio.Aviation.Core
     /// </summary>
     public Wind(Wind source)
     {
-      Direction = (Direction)source.Direction?.Clone();
-      Direction2 = (Direction)source.Direction2?.Clone();
-      GustSpeed = (Airspeed)source.GustSpeed?.Clone();
-      Speed = (Airspeed)source.Speed?.Clone();
+      Direction = source.Direction?.Clone();
+      Direction2 = source.Direction2?.Clone();
+      GustSpeed = source.GustSpeed?.Clone();
+      Speed = source.Speed?.Clone();
     }
 
     public void Clear()
