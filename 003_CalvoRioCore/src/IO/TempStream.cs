@@ -110,7 +110,7 @@ namespace CalvoRio.Core.IO
             if (!StringExtension.StringOrNull(ref fileName))
                 fileName = GetTempFileName();
 
-            return new FileStream(fileName, FileMode.Create, FileAccess.ReadWrite, FileShare.Read, 16384);
+            return new FileStream(fileName, FileMode.Create, FileAccess.ReadWrite, FileShare.Read, Constants.BufferSize);
         }
 
         /// <summary>
@@ -166,7 +166,7 @@ namespace CalvoRio.Core.IO
                 // Stream rewinds to 0, so decoding always covers the whole buffer no matter where
                 // the position was.
                 var cryptoStream = new CryptoStream(Stream, fromBase64Transform, CryptoStreamMode.Read);
-                Read(cryptoStream, callback, 16384);
+                Read(cryptoStream, callback, Constants.BufferSize);
             }
         }
 
@@ -220,7 +220,7 @@ namespace CalvoRio.Core.IO
                     }
 
                     return true;
-                }, 16384);
+                }, Constants.BufferSize);
             }
         }
 
@@ -454,7 +454,7 @@ namespace CalvoRio.Core.IO
         }
         private static int _maxMemoryBytes = MaxMemoryUsage;
 
-        public long Read(Func<byte[], int, bool> callback, int bufferSize = 16384) => Read(Stream, callback, bufferSize);
+        public long Read(Func<byte[], int, bool> callback, int bufferSize = Constants.BufferSize) => Read(Stream, callback, bufferSize);
 
         /// <summary>
         /// Read the stream a chunk at a time
@@ -488,13 +488,13 @@ namespace CalvoRio.Core.IO
         {
             CheckNotDisposed();
 
-            using (var fileStream = new FileStream(fileName, FileMode.Open, FileAccess.Read, FileShare.Read, 16384))
+            using (var fileStream = new FileStream(fileName, FileMode.Open, FileAccess.Read, FileShare.Read, Constants.BufferSize))
             {
                 Read(fileStream, (bytes, read) =>
                 {
                     Write(bytes, 0, read);
                     return true;
-                }, 16384);
+                }, Constants.BufferSize);
             }
         }
 
@@ -503,7 +503,7 @@ namespace CalvoRio.Core.IO
         /// and pass those bytes back to the client -- excluding trailing CR characters,
         /// so that only the actual text is returned to the client.
         /// </summary>
-        public void ReadLines(Func<byte[], int, bool> callback, int bufferSize = 16384)
+        public void ReadLines(Func<byte[], int, bool> callback, int bufferSize = Constants.BufferSize)
         {
             CheckNotDisposed();
 
@@ -614,7 +614,7 @@ namespace CalvoRio.Core.IO
         /// Copy (append) the contents of the current stream to the client-
         /// supplied stream. Use this call to write the data to an HTTP response
         /// </summary>
-        public void ToStream(TempStream outputStream, int bufferSize = 16384)
+        public void ToStream(TempStream outputStream, int bufferSize = Constants.BufferSize)
         {
             // Moves the target to disk when the source is already on disk, so large copies do not
             // fill memory.
@@ -625,7 +625,7 @@ namespace CalvoRio.Core.IO
         }
 
         public void ToStream(Stream outputStream,
-            int bufferSize = 16384)
+            int bufferSize = Constants.BufferSize)
         {
             // Reading and writing the same stream would read its own output.
             if (outputStream == _stream)

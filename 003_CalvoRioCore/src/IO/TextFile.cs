@@ -84,8 +84,7 @@ namespace CalvoRio.Core.IO
             if (!StringExtension.StringOrNull(ref fileName))
                 fileName = FileName;
 
-            const int bufferSize = 16384;
-            using (var fileStream = new FileStream(fileName, FileMode.Open, FileAccess.Read, FileShare.Read, bufferSize))
+            using (var fileStream = new FileStream(fileName, FileMode.Open, FileAccess.Read, FileShare.Read, Constants.BufferSize))
             {
                 using (var streamReader = new StreamReader(fileStream))
                 {
@@ -146,8 +145,7 @@ namespace CalvoRio.Core.IO
             if (!StringExtension.StringOrNull(ref fileName))
                 fileName = FileName;
 
-            const int bufferSize = 16384;
-            using (var fileStream = new FileStream(fileName, FileMode.Create, FileAccess.Write, FileShare.None, bufferSize))
+            using (var fileStream = new FileStream(fileName, FileMode.Create, FileAccess.Write, FileShare.None, Constants.BufferSize))
             {
                 using (var streamWriter = new StreamWriter(fileStream))
                 {
