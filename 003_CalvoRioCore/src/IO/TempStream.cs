@@ -266,8 +266,8 @@ namespace CalvoRio.Core.IO
             var length = (int)Length;
             var searchLength = endsWith.Length;
 
-            bool endsWithNewLine = length >= searchLength;
-            if (endsWithNewLine)
+            bool matches = length >= searchLength;
+            if (matches)
             {
                 var bytes = new byte[ searchLength ];
 
@@ -276,13 +276,13 @@ namespace CalvoRio.Core.IO
                 {
                     if ( bytes[ i ] != endsWith[ i ] )
                     {
-                        endsWithNewLine = false;
+                        matches = false;
                         break;
                     }
                 }
             }
 
-            return endsWithNewLine;
+            return matches;
         }
 
         public string FileName
@@ -358,14 +358,14 @@ namespace CalvoRio.Core.IO
             CheckNotDisposed();
 
             int index = -1;
-            var ms = (int)Length;
+            var length = (int)Length;
             var searchLength = find.Length;
             var bytes = new byte[searchLength];
 
 
             // Reads a window of find.Length bytes at each offset and compares it. This does one
             // seek per offset, so it is linear in length times pattern size.
-            for (var offset = 0; offset <= ms - searchLength; offset++)
+            for (var offset = 0; offset <= length - searchLength; offset++)
             {
                 GetBytes(bytes, offset, searchLength);
                 index = ByteArrayExtension.IndexOf(bytes, find);
