@@ -15,7 +15,7 @@ namespace CalvoRio.Core.IO
         #region Constructors
 
         public ConfigurationFile()
-            : this((string)null)
+            : this(null)
         {
         }
 

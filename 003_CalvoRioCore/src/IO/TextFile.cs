@@ -9,7 +9,7 @@ namespace CalvoRio.Core.IO
     {
         #region Constructors
 
-        public TextFile() : this((string)null)
+        public TextFile() : this(null)
         {
         }
 
