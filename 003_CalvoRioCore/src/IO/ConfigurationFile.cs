@@ -77,12 +77,12 @@ namespace CalvoRio.Core.IO
         /// </summary>
         private Dictionary<object, Collections.StringList> GetReflectionProperties()
         {
-            var d = new Dictionary<object, Collections.StringList>();
+            var properties = new Dictionary<object, Collections.StringList>();
             foreach (var key in ReflectionObjects.Keys)
             {
-                d[key] = GetReflectionPropertyNames(key.GetType());
+                properties[key] = GetReflectionPropertyNames(key.GetType());
             }
-            return d;
+            return properties;
         }
 
         #endregion
@@ -140,9 +140,9 @@ namespace CalvoRio.Core.IO
 
         public Collections.StringDictionary ReadAsDictionary(string fileName = null)
         {
-            var s = new Collections.StringDictionary();
-            Read(s, fileName);
-            return s;
+            var dictionary = new Collections.StringDictionary();
+            Read(dictionary, fileName);
+            return dictionary;
         }
 
         /// <summary>
@@ -160,21 +160,21 @@ namespace CalvoRio.Core.IO
             if (input.Count > 0)
             {
                 var properties = GetReflectionProperties();
-                foreach (var item1 in properties)
+                foreach (var entry in properties)
                 {
-                    var key = item1.Key;
+                    var key = entry.Key;
                     var type = key.GetType();
 
                     // The dictionary value is the unique name given when the object was
                     // registered. It prefixes every key written for that object.
                     var prefix = ReflectionObjects[key] + ".";
-                    var reflectionProperties = item1.Value;
+                    var reflectionProperties = entry.Value;
                     foreach (var name in reflectionProperties)
                     {
                         if (input.TryGetValue(prefix + name, out var value))
                         {
-                            var pi = type.FindPropertyInfo(name);
-                            if (pi != null && key.SetPropertyValue(pi, value))
+                            var property = type.FindPropertyInfo(name);
+                            if (property != null && key.SetPropertyValue(property, value))
                                 modified = true;
                         }
                     }

@@ -84,9 +84,9 @@ namespace CalvoRio.Core.IO
                         // Uses the local application data folder when it exists. Otherwise it
                         // falls back to the application file name from
                         // GetApplicationFileName(false).
-                        var s = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
-                        if (StringExtension.StringOrNull(ref s) && Directory.Exists(s))
-                            _fileName = Path.Combine(s, AlternateFileName ?? Utility.GetApplicationFileName(true));
+                        var folder = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
+                        if (StringExtension.StringOrNull(ref folder) && Directory.Exists(folder))
+                            _fileName = Path.Combine(folder, AlternateFileName ?? Utility.GetApplicationFileName(true));
                     }
 
                     if (_fileName == null)
