@@ -87,7 +87,7 @@ namespace CalvoRio.Core.Extensions
 		{
 			end = -1;
 			removedFromOriginalString = null;
-			string rslt = null;
+			string result = null;
 			StringComparison comparison = ignoreCase ? StringComparison.CurrentCultureIgnoreCase : StringComparison.CurrentCulture;
 
 			// A null or empty start tag means "from the beginning of the string"; this is how
@@ -109,13 +109,13 @@ namespace CalvoRio.Core.Extensions
 				// lands in the else branch.
 				if (end > beginIndex)
 				{
-					rslt = s.Substring(beginIndex, end - beginIndex);
+					result = s.Substring(beginIndex, end - beginIndex);
 
 					if (trim)
 					{
 						// Trimming can turn whitespace-only content into null, so the result may
 						// be null even when both tags were found.
-						StringOrNull(ref rslt, true, false);
+						StringOrNull(ref result, true, false);
 					}
 
 					// The removed text is what remains once the tags and the content between them
@@ -151,7 +151,7 @@ namespace CalvoRio.Core.Extensions
 				}
 			}
 
-			return rslt;
+			return result;
 		}
 
 		#endregion
@@ -878,7 +878,7 @@ namespace CalvoRio.Core.Extensions
 		/// </summary>
 		public static bool IsTrue(this string s)
 		{
-			bool rslt = false;
+			bool result = false;
 
 			if (!string.IsNullOrEmpty(s))
 			{
@@ -887,11 +887,11 @@ namespace CalvoRio.Core.Extensions
 				// The test is on the lower-cased exact value, so surrounding spaces make it false.
 				if (lower == "1" || lower == "on" || lower == "t" || lower == "true" || lower == "y" || lower == "yes")
 				{
-					rslt = true;
+					result = true;
 				}
 			}
 
-			return rslt;
+			return result;
 		}
 
 		/// <summary>Indicates whether the string contains Unicode characters.</summary>
@@ -923,7 +923,7 @@ namespace CalvoRio.Core.Extensions
 		/// </summary>
 		public static MailAddress IsValidEmailAddress(this string s)
 		{
-			MailAddress ma = null;
+			MailAddress address = null;
 
 			// The '@' must come after at least one character before MailAddress is tried. A parse
 			// failure returns null.
@@ -931,7 +931,7 @@ namespace CalvoRio.Core.Extensions
 			{
 				try
 				{
-					ma = new MailAddress(s);
+					address = new MailAddress(s);
 				}
 				catch (FormatException)
 				{
@@ -939,7 +939,7 @@ namespace CalvoRio.Core.Extensions
 				}
 			}
 
-			return ma;
+			return address;
 		}
 
 		/// <summary>
@@ -1635,9 +1635,9 @@ namespace CalvoRio.Core.Extensions
 			// hour, minute, second and millisecond parts are used.
 			if (format == null && s.IsNumeric(true, true))
 			{
-				DateTime timeCheck = DateTime.Now;
+				DateTime now = DateTime.Now;
 				TimeSpan ts = TimeSpan.FromSeconds(s.ChangeNumericType<double>(true));
-				dateTime = new DateTime(timeCheck.Year, timeCheck.Month, timeCheck.Day, ts.Hours, ts.Minutes, ts.Seconds, ts.Milliseconds);
+				dateTime = new DateTime(now.Year, now.Month, now.Day, ts.Hours, ts.Minutes, ts.Seconds, ts.Milliseconds);
 			}
 			else if ((format != null && DateTime.TryParseExact(s, format, CultureInfo.InvariantCulture, DateTimeStyles.None, out dateTime))
 			         || (DateTime.TryParse(s, out dateTime) && format == null))
@@ -1650,11 +1650,11 @@ namespace CalvoRio.Core.Extensions
 				// date written with dots, such as "05.01.2024", keeps its parsed value.
 				if (format == null && (lastDot = s.LastIndexOf('.')) > s.LastIndexOf(':') && s.IndexOf(':') > -1)
 				{
-					int milli = s.Substring(lastDot + 1).ToMilliseconds();
+					int milliseconds = s.Substring(lastDot + 1).ToMilliseconds();
 
-					if (milli > 0)
+					if (milliseconds > 0)
 					{
-						dateTime = new DateTime(dateTime.Year, dateTime.Month, dateTime.Day, dateTime.Hour, dateTime.Minute, dateTime.Second, milli);
+						dateTime = new DateTime(dateTime.Year, dateTime.Month, dateTime.Day, dateTime.Hour, dateTime.Minute, dateTime.Second, milliseconds);
 					}
 				}
 			}
@@ -1713,13 +1713,13 @@ namespace CalvoRio.Core.Extensions
 		/// <returns>The number of milliseconds or 0 if the string could not be converted</returns>
 		public static int ToMilliseconds(this string s)
 		{
-			int mill = 0;
+			int milliseconds = 0;
 
 			// This check accepts digits only, including leading zeros, so "05" gives 50. A sign or
 			// a dot gives 0.
 			if (s.IsNumeric(false, false, true))
 			{
-				mill = (s.Length > 3 ? s.Substring(0, 3) : s).ChangeNumericType<int>(true);
+				milliseconds = (s.Length > 3 ? s.Substring(0, 3) : s).ChangeNumericType<int>(true);
 
 				switch (s.Length)
 				{
@@ -1727,15 +1727,15 @@ namespace CalvoRio.Core.Extensions
 						// Short fractions are scaled as tenths and hundredths: "5" gives 500 and
 						// "25" gives 250. Three digits are taken as they stand, so "250" gives 250,
 						// and longer fractions keep their first three, so "1234" gives 123.
-						mill = mill * 100;
+						milliseconds = milliseconds * 100;
 						break;
 					case 2:
-						mill = mill * 10;
+						milliseconds = milliseconds * 10;
 						break;
 				}
 			}
 
-			return mill;
+			return milliseconds;
 		}
 
 		/// <summary>Makes a string into a "pascal" version of itself. Great for clean up data coming from a database field that was not named to allow easy tomfoolery with standard C# objects.</summary>
