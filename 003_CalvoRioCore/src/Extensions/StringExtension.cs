@@ -1156,7 +1156,7 @@ namespace CalvoRio.Core.Extensions
 
 					// This skips the two characters of the CrLf pair and then every whitespace
 					// character after it, including further line breaks.
-					lastIndex = firstIndex + 2;
+					lastIndex = firstIndex + Constants.CrLfLength;
 
 					for (; lastIndex < s.Length && char.IsWhiteSpace(s[lastIndex]); lastIndex++)
 					{
