@@ -65,7 +65,7 @@ namespace CalvoRio.Core.Extensions
             if (value.IsNaN())
             {
                 // NaN is reported as the literal "Unknown", which ToWhole checks for.
-                return "Unknown";
+                return Constants.Unknown;
             }
             if (maxDecimalPlaces == 0U)
             {
@@ -129,7 +129,7 @@ namespace CalvoRio.Core.Extensions
             // gives "3".
             string str = value.ToStringEx(0U, formatWithSeparators);
             // "Unknown" is never padded with zeros.
-            if (str != "Unknown")
+            if (str != Constants.Unknown)
             {
                 if (minLeftZeros <= 0U)
                 {

@@ -127,7 +127,7 @@ namespace CalvoRio.Core.Extensions
                     value = value.GetSpaced(builder.Length == 0);
                 }
                 // Values that read "Unknown" are left out entirely.
-                if (value != "Unknown")
+                if (value != Constants.Unknown)
                 {
                     bool doSpace = true;
                     foreach (char c1 in value)

@@ -1584,7 +1584,7 @@ namespace CalvoRio.Core.Extensions
 		/// <returns>The replacement string or the current string if it was valid.</returns>
 		public static string StringOrUnknown(this string s)
 		{
-			return string.IsNullOrWhiteSpace(s) ? "Unknown" : s;
+			return string.IsNullOrWhiteSpace(s) ? Constants.Unknown : s;
 		}
 
 		/// <summary>

@@ -12,7 +12,7 @@ namespace CalvoRio.Core.Patterns
         {
         }
 
-        public NameValueString(string name, string value = null, Func<string, string> nameValidator = null, Func<string, bool> valueValidator = null) : base(name, string.IsNullOrWhiteSpace(value) ? "Unknown" : value, nameValidator, valueValidator)
+        public NameValueString(string name, string value = null, Func<string, string> nameValidator = null, Func<string, bool> valueValidator = null) : base(name, string.IsNullOrWhiteSpace(value) ? Constants.Unknown : value, nameValidator, valueValidator)
         {
         }
 

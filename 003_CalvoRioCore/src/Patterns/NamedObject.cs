@@ -22,7 +22,7 @@ namespace CalvoRio.Core.Patterns
         {
             NameValidator = nameValidator;
             // The name starts as "Unknown" and stays so when the given name is null or blank.
-            NameObject = new ValueBase<string>("Unknown");
+            NameObject = new ValueBase<string>(Constants.Unknown);
             if (StringExtension.StringOrNull(ref name, true, false))
             {
                 Name = name;
