@@ -1842,6 +1842,6 @@ namespace CalvoRio.Core.Extensions
 		}
 
 		/// <summary>Defines a Regex Object for InnerHtml and OuterHtml methods</summary>
-		private static readonly Regex _html = new Regex(@"<(.|\n)*?>|&nbsp;", RegexOptions.Compiled | RegexOptions.IgnoreCase);
+		private static readonly Regex _html = new Regex(Constants.RegExHtmlTags, RegexOptions.Compiled | RegexOptions.IgnoreCase);
 	}
 }
