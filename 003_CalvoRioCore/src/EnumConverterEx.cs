@@ -90,8 +90,8 @@ namespace CalvoRio.Core
 					continue;
 
 				// The DisplayNameEx attribute wins over the spaced member name.
-				DisplayNameExAttribute displayChangeEnhanced = (DisplayNameExAttribute)Attribute.GetCustomAttribute(enumType.GetField(name), typeof(DisplayNameExAttribute));
-				name = displayChangeEnhanced != null ? displayChangeEnhanced.Name : name.GetSpaced(true);
+				DisplayNameExAttribute displayName = (DisplayNameExAttribute)Attribute.GetCustomAttribute(enumType.GetField(name), typeof(DisplayNameExAttribute));
+				name = displayName != null ? displayName.Name : name.GetSpaced(true);
 				// Add throws on a duplicate key, so two members with the same display name or the
 				// same value fail at construction.
 				MapDisplayToValue.Add(name, value);

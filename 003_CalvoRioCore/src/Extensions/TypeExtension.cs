@@ -257,15 +257,15 @@ namespace CalvoRio.Core.Extensions
 
         public static List<PropertyInfo> GetPropertiesEx(this Type type)
         {
-            var cachedFieldNames = new List<PropertyInfo>();
-            var properties       = type.GetProperties(Constants.BindingFlags);
+            var result     = new List<PropertyInfo>();
+            var properties = type.GetProperties(Constants.BindingFlags);
 
             if (properties.Length > 0)
             {
-                cachedFieldNames.AddRange(properties);
+                result.AddRange(properties);
             }
 
-            return cachedFieldNames;
+            return result;
         }
 
         public static PropertyInfo GetPropertyInfo(this Type type, string propertyName)

@@ -125,8 +125,8 @@ namespace CalvoRio.Core.Patterns
             T result = default;
             object value = GetValue();
             Type valueType = value.GetType();
-            Type visualizerType = typeof(T);
-            if (valueType == visualizerType || valueType.IsSubclassOf(visualizerType))
+            Type requestedType = typeof(T);
+            if (valueType == requestedType || valueType.IsSubclassOf(requestedType))
             {
                 result = (T)value;
                 success = true;
