@@ -118,11 +118,11 @@ namespace CalvoRio.Core.Collections
         public string ShouldSerializeEx2(object o)
         {
             string result = null;
-            var r = this.ShouldSerializeEx(o);
+            var method = this.ShouldSerializeEx(o);
 
-            if (r != null)
+            if (method != null)
             {
-                result = $"{r.DeclaringType?.FullName}.{r.Name}";
+                result = $"{method.DeclaringType?.FullName}.{method.Name}";
             }
 
             return result;

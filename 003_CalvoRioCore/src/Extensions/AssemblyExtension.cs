@@ -65,8 +65,8 @@ namespace CalvoRio.Core.Extensions
             {
                 if (type.GetCustomAttributes(typeof(SingletonObjectAttribute), false).Length > 0)
                 {
-                    var ci = type.GetConstructor(BindingFlags.Instance | BindingFlags.NonPublic, null, emptyArray, null);
-                    if (ci != null && ci.IsPrivate)
+                    var constructor = type.GetConstructor(BindingFlags.Instance | BindingFlags.NonPublic, null, emptyArray, null);
+                    if (constructor != null && constructor.IsPrivate)
                     {
                         var generic = new Type[] { type };
                         Activator.CreateInstance(typeof(Singleton<>).MakeGenericType(generic));

@@ -24,11 +24,11 @@ namespace CalvoRio.Core.Extensions
                     // leaves them in.
                     if (result == 0)
                     {
-                        var item1 = kvp1.Key as IComparable;
-                        var item2 = kvp2.Key as IComparable;
-                        if (item1 != null && item2 != null)
+                        var key1 = kvp1.Key as IComparable;
+                        var key2 = kvp2.Key as IComparable;
+                        if (key1 != null && key2 != null)
                         {
-                            result = item1.CompareTo(item2);
+                            result = key1.CompareTo(key2);
                         }
                     }
 

@@ -167,25 +167,25 @@ namespace CalvoRio.Core.Extensions
                 }
                 else if (desiredType.IsArray == true)
                 {
-                    Type t = desiredType.GetElementType();
+                    Type elementType = desiredType.GetElementType();
                     Array array;
                     if (oType.IsArray)
                     {
                         // Read through Array, so value-type arrays such as int[] convert item by
                         // item too.
                         Array objects = (Array)o;
-                        int num = objects.Length;
-                        array = Array.CreateInstance(t, num);
-                        for (int i = 0; i < num; i++)
+                        int length = objects.Length;
+                        array = Array.CreateInstance(elementType, length);
+                        for (int i = 0; i < length; i++)
                         {
-                            array.SetValue(objects.GetValue(i).ChangeDataType(t), i);
+                            array.SetValue(objects.GetValue(i).ChangeDataType(elementType), i);
                         }
                     }
                     else
                     {
                         // A single value is wrapped in a one-element array of the element type.
-                        array = Array.CreateInstance(t, 1);
-                        array.SetValue(o.ChangeDataType(t), 0);
+                        array = Array.CreateInstance(elementType, 1);
+                        array.SetValue(o.ChangeDataType(elementType), 0);
                     }
                     return array;
                 }

@@ -130,9 +130,9 @@ namespace CalvoRio.Core.Extensions
                 if (value != Constants.Unknown)
                 {
                     bool doSpace = true;
-                    foreach (char c1 in value)
+                    foreach (char c in value)
                     {
-                        char c2 = c1;
+                        char character = c;
                         // Only the first character is affected: it gets a separating space when
                         // text already exists, or is upper-cased when the builder is empty.
                         if (doSpace == true)
@@ -146,16 +146,16 @@ namespace CalvoRio.Core.Extensions
                             }
                             else
                             {
-                                c2 = Char.ToUpper(c1);
+                                character = Char.ToUpper(c);
                             }
                         }
                         // forceLowerCase is applied last, so it also undoes the upper-casing of
                         // the first character.
                         if (forceLowerCase)
                         {
-                            c2 = Char.ToLower(c2);
+                            character = Char.ToLower(character);
                         }
-                        builder.Append(c2);
+                        builder.Append(character);
                         doSpace = false;
                     }
                 }
