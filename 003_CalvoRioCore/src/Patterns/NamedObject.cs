@@ -32,7 +32,7 @@ namespace CalvoRio.Core.Patterns
             // Hooked after the initial name, so construction raises no NameChanged.
             NameObject.ValueChanged += (notUsed, oldValue) =>
             {
-                OnNamedChanged(oldValue);
+                OnNameChanged(oldValue);
                 NameChanged?.Invoke(this, oldValue);
             };
             NameObject.IsDirtyChanged += notUsed => OnIsDirtyChanged();
@@ -121,7 +121,7 @@ namespace CalvoRio.Core.Patterns
 
         public Func<string, string> NameValidator { get; }
 
-        protected virtual void OnNamedChanged(string oldValue)
+        protected virtual void OnNameChanged(string oldValue)
         {
         }
 
