@@ -481,11 +481,10 @@ namespace CalvoRio.Core
 		/// <summary>
 		/// Converts pounds per square inch to inches of mercury.
 		/// </summary>
-		/// <param name="inchesOfMercury">The inches of mercury.</param>
-		public static double PoundsPerSquareInchToInchesOfMercury(double inchesOfMercury)
+		/// <param name="poundsPerSquareInch">The pounds per square inch.</param>
+		public static double PoundsPerSquareInchToInchesOfMercury(double poundsPerSquareInch)
 		{
-			// The parameter holds pounds per square inch, despite its name.
-			return inchesOfMercury * 2.03602;
+			return poundsPerSquareInch * 2.03602;
 		}
 
 		#endregion Pressure
