@@ -20,13 +20,13 @@ namespace CalvoRio.Core.Threading
 		/// <summary>
 		/// Initializes a new instance of the <see cref="CriticalSection" /> class.
 		/// </summary>
-		/// <param name="obj">The object. If not specified, one will be created automatically.</param>
+		/// <param name="lockObject">The lock object. If not specified, one will be created automatically.</param>
 		/// <param name="isLocked">if set to <c>true</c> it will automatically call <see cref="Lock" />.</param>
-		public CriticalSection(object obj, bool isLocked)
+		public CriticalSection(object lockObject, bool isLocked)
 		{
 			// Without an object, the lock is private to this instance and guards nothing shared
 			// with other instances.
-			_lockObject = obj ?? new object();
+			_lockObject = lockObject ?? new object();
 			if (isLocked)
 			{
 				// Only a section locked by its constructor releases the lock when disposed.
