@@ -82,12 +82,12 @@ namespace CalvoRio.Core.Networking
 		/// <summary>
 		/// One thread spawned for each client that is connecting.
 		/// </summary>
-		/// <param name="sock">The sock.</param>
-		private void ConnectionThread(object sock)
+		/// <param name="state">The accepted SecureSocket.</param>
+		private void ConnectionThread(object state)
 		{
-			var l = Singleton<Log>.Instance;
+			var log = Singleton<Log>.Instance;
 
-			var s = (SecureSocket)sock;
+			var socket = (SecureSocket)state;
 			var currentThread = Thread.CurrentThread;
 			// The managed thread id is appended so that concurrent connection threads, which all
 			// share the same Name, can be told apart in the log.
@@ -95,13 +95,13 @@ namespace CalvoRio.Core.Networking
 
 			try
 			{
-				l.Debug("The thread named {0} is handling communications with {1}.", threadName, s.RemoteEndPoint);
+				log.Debug("The thread named {0} is handling communications with {1}.", threadName, socket.RemoteEndPoint);
 
 				// ClientConnected is raised only when the override returns true and the socket has
 				// not been disposed inside OnClientConnected.
-				if (OnClientConnected(s) && s.IsConnected)
+				if (OnClientConnected(socket) && socket.IsConnected)
 				{
-					ClientConnected?.Invoke(this, s);
+					ClientConnected?.Invoke(this, socket);
 				}
 			}
 			catch (Exception e)
@@ -110,19 +110,19 @@ namespace CalvoRio.Core.Networking
 				// only logged while the server is still meant to be running.
 				if (!StopRequested)
 				{
-					l.ErrorException(e, "Communications on thread named {0} with {1} ended with an exception.", threadName, s.RemoteEndPoint);
+					log.ErrorException(e, "Communications on thread named {0} with {1} ended with an exception.", threadName, socket.RemoteEndPoint);
 				}
 
 			}
 
 			// The socket is disposed here rather than in a finally block, so it runs whether or
 			// not the handler threw, and a failing dispose cannot skip the decrement below.
-			Utility.Try(s.Dispose);
+			Utility.Try(socket.Dispose);
 
-			l.Debug("The thread named {0} is done communicating with {1}.", threadName, s.RemoteEndPoint);
+			log.Debug("The thread named {0} is done communicating with {1}.", threadName, socket.RemoteEndPoint);
 			// The decrement must run exactly once per accepted socket, because Stop() polls this
 			// count until it reaches zero.
-			l.Debug("{0}: Connection count down to {1}.", ServerName, ConnectedClients.Decrement());
+			log.Debug("{0}: Connection count down to {1}.", ServerName, ConnectedClients.Decrement());
 		}
 
 		/// <summary>
@@ -131,19 +131,19 @@ namespace CalvoRio.Core.Networking
 
 		protected override void OnDoWork()
 		{
-			var l = Singleton<Log>.Instance;
+			var log = Singleton<Log>.Instance;
 
 			try
 			{
-				l.Debug("{0} is ready to accept a new connection.", ServerName);
+				log.Debug("{0} is ready to accept a new connection.", ServerName);
 
 				// Accept blocks until a client connects; disposing the listener in OnPreStop makes
 				// this throw, which is how the worker loop is released on shutdown.
-				var sock = SecureSocket.Accept(Listener);
+				var socket = SecureSocket.Accept(Listener);
 
 				// The count is raised before the handler starts so that Stop() cannot see zero
 				// while a just-accepted client is still being set up.
-				l.Debug("{0} accepted a connection request from a host at {1}. Connection count up to {2}.", ServerName, sock.RemoteEndPoint, ConnectedClients.Increment());
+				log.Debug("{0} accepted a connection request from a host at {1}. Connection count up to {2}.", ServerName, socket.RemoteEndPoint, ConnectedClients.Increment());
 
 				// In single-threaded mode the client is served on the listener thread, so no new
 				// connection is accepted until this one finishes.
@@ -154,11 +154,11 @@ namespace CalvoRio.Core.Networking
 						Name = ServerName + "Connection"
 					};
 
-					connection.Start(sock);
+					connection.Start(socket);
 				}
 				else
 				{
-					ConnectionThread(sock);
+					ConnectionThread(socket);
 				}
 			}
 			catch (Exception e)
@@ -169,7 +169,7 @@ namespace CalvoRio.Core.Networking
 					// StopRequested member to determine if the service is shutting down and, if not, we log the
 					// error and sleep before resuming the listening thread.
 
-					l.ErrorException(e, "Failed while accepting new connection. Waiting 5 seconds before attempting more...");
+					log.ErrorException(e, "Failed while accepting new connection. Waiting 5 seconds before attempting more...");
 
 					// This back-off keeps a persistent accept failure from spinning the loop and
 					// flooding the log.
@@ -250,15 +250,15 @@ namespace CalvoRio.Core.Networking
 		{
 			if (IsRunning) throw new InvalidOperationException("The " + ServerName + " is already running.");
 
-			var l = Singleton<Log>.Instance;
+			var log = Singleton<Log>.Instance;
 
-			l.Debug("{0} is starting.", ServerName);
+			log.Debug("{0} is starting.", ServerName);
 
 			// The socket is bound and listening before the worker starts, so a port conflict
 			// surfaces as an exception from Start rather than on the worker thread.
 			Listener = SecureSocket.CreateBindListen(localEndPoint ?? DefaultLocalEndPoint, connectionBackLog);
 
-			l.Debug("{0} is running.", ServerName);
+			log.Debug("{0} is running.", ServerName);
 
 			var serverThreadName = ServerName + "Listener";
 
@@ -285,17 +285,17 @@ namespace CalvoRio.Core.Networking
 			{
 				// This is captured before base.Stop() because the running mode may no longer be
 				// readable once the worker has stopped.
-				var m = IsRunningMultiThreaded;
+				var wasMultiThreaded = IsRunningMultiThreaded;
 
-				var l = Singleton<Log>.Instance;
+				var log = Singleton<Log>.Instance;
 
-				l.Debug("{0} is shutting down.", ServerName);
+				log.Debug("{0} is shutting down.", ServerName);
 
 				base.Stop();
 
-				l.Debug("{0} is waiting for existing connections to close...", ServerName);
+				log.Debug("{0} is waiting for existing connections to close...", ServerName);
 
-				if (m)
+				if (wasMultiThreaded)
 				{
 					// Only multi-threaded mode waits here, since in single-threaded mode every
 					// connection has already completed on the listener thread; this loop has no
@@ -307,7 +307,7 @@ namespace CalvoRio.Core.Networking
 					}
 				}
 
-				l.Debug("{0} has been shut down.", ServerName);
+				log.Debug("{0} has been shut down.", ServerName);
 			}
 		}
 
