@@ -251,7 +251,7 @@ namespace CalvoRio.Core.Networking
 		/// Convenience method to call Socket.Accept() and create a new instance of this class to encapsulate the accepted socket.
 		/// </summary>
 		/// <param name="socket">The listening socket waiting on an accepted connection.</param>
-		/// <returns>A new SecurePort instance that encapsulates the accepted socket.</returns>
+		/// <returns>A new SecureSocket instance that encapsulates the accepted socket.</returns>
 		public static SecureSocket Accept(Socket socket)
 		{
 			return new SecureSocket(socket.Accept());
@@ -410,7 +410,7 @@ namespace CalvoRio.Core.Networking
 		/// <param name="timeout">The timeout in milliseconds.</param>
 		/// <param name="maxTimeout">The maximum time to keep trying for.</param>
 		/// <param name="failFirst">True to fail the lead item if it is a candidate else false.</param>
-		/// <returns>A connected SecuePort object if a connection was successfully established else null.</returns>
+		/// <returns>A connected SecureSocket object if a connection was successfully established else null.</returns>
 		public static SecureSocket Connect(IEnumerable<IPEndPoint> endPoints,
 			out int connectedIndex, ushort preventLocalLoopbackPort = 0,
 			uint timeout = DefaultConnectTimeoutMs, uint maxTimeout = MaxConnectTimeoutMs, bool failFirst = false)
@@ -426,7 +426,7 @@ namespace CalvoRio.Core.Networking
 			// 0, the default, means no port is refused.
 			NetworkUtility.CheckPort(preventLocalLoopbackPort, true, true);
 
-			SecureSocket port = null;
+			SecureSocket result = null;
 
 			var tried = new List<IPEndPoint>();
 
@@ -476,14 +476,14 @@ namespace CalvoRio.Core.Networking
 							// The asynchronous connect is abandoned after the wait; on failure the
 							// socket is closed below, which ends any connect still in progress.
 							if (socket.BeginConnect(endPoint, null, null).AsyncWaitHandle.WaitOne(Utility.SafeInt(timeout), true))
-								port = new SecureSocket(socket);
+								result = new SecureSocket(socket);
 						});
 
-						if (port == null)
+						if (result == null)
 							CloseSocket(socket);
 					}
 
-					if (port != null)
+					if (result != null)
 					{
 						connectedIndex = index;
 						break;
@@ -493,7 +493,7 @@ namespace CalvoRio.Core.Networking
 						tried.Add(endPoint);
 				}
 
-				if (port != null)
+				if (result != null)
 					break;
 
 				// uint addition cannot pass maxTimeout without ending the loop, since maxTimeout
@@ -504,7 +504,7 @@ namespace CalvoRio.Core.Networking
 				failFirst = false;
 			}
 
-			return port;
+			return result;
 		}
 
 		/// <summary>
@@ -515,7 +515,7 @@ namespace CalvoRio.Core.Networking
 		/// <param name="timeout">The timeout in milliseconds.</param>
 		/// <param name="maxTimeout">The maximum time to keep trying for.</param>
 		/// <param name="failFirst">True to fail the lead item if it is a candidate else false.</param>
-		/// <returns>A connected SecuePort object if a connection was successfully established else null.</returns>
+		/// <returns>A connected SecureSocket object if a connection was successfully established else null.</returns>
 		public static SecureSocket Connect(ICollection<IPEndPoint> endPoints, ushort preventLocalLoopbackPort = 0,
 			uint timeout = DefaultConnectTimeoutMs, uint maxTimeout = MaxConnectTimeoutMs, bool failFirst = false)
 		{
@@ -578,13 +578,13 @@ namespace CalvoRio.Core.Networking
 		{
 			// Only IPv4 sockets are created, so IPv6 endpoints cannot be bound or connected
 			// through these helpers.
-			var s = new Socket(AddressFamily.InterNetwork, udp ? SocketType.Dgram/*UDP*/ : SocketType.Stream/*TCP*/,
+			var socket = new Socket(AddressFamily.InterNetwork, udp ? SocketType.Dgram/*UDP*/ : SocketType.Stream/*TCP*/,
 				udp ? ProtocolType.Udp : ProtocolType.Tcp);
 
 			// Nagle's algorithm is turned off so that small writes are sent immediately.
-			if (!udp) s.NoDelay = true;
+			if (!udp) socket.NoDelay = true;
 
-			return s;
+			return socket;
 		}
 
 		/// <summary>
@@ -630,11 +630,11 @@ namespace CalvoRio.Core.Networking
 
 			// This is only meaningful when this instance wraps a listening socket, and it is
 			// refused once the socket is secured.
-			var sp = new SecureSocket(Socket.EndAccept(result));
+			var accepted = new SecureSocket(Socket.EndAccept(result));
 
 			UpdateLastActivity();
 
-			return sp;
+			return accepted;
 		}
 
 		/// <summary>
@@ -926,16 +926,16 @@ namespace CalvoRio.Core.Networking
 
 			// The event is copied to a local so that handlers removed on another thread cannot
 			// cause a null call part-way through.
-			var errorList = ValidateRemoteCertificate;
+			var handlers = ValidateRemoteCertificate;
 
-			if (errorList != null)
+			if (handlers != null)
 			{
 				// Once any handler is attached, the policy-error check is skipped and the handlers
 				// alone decide; every handler must return true, and the first false stops the
 				// loop.
 				result = true;
 
-				foreach (Func<SslStream, X509Certificate, X509Chain, SslPolicyErrors, bool> handler in errorList.GetInvocationList())
+				foreach (Func<SslStream, X509Certificate, X509Chain, SslPolicyErrors, bool> handler in handlers.GetInvocationList())
 				{
 					// Mono passes the target host name rather than the SslStream as sender, so
 					// handlers get null there instead of an invalid cast.
