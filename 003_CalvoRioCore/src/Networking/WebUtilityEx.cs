@@ -70,15 +70,15 @@ namespace CalvoRio.Core.Networking
 				var total = 0;
 				var buffer = new byte[4096];
 
-				int c;
+				int read;
 
 				// Each chunk is trimmed to the bytes actually read, so the sum of chunk lengths
 				// equals total. For example, reads of 4096 and 100 bytes give chunks of those
 				// sizes and a total of 4196.
-				while ((c = s.Read(buffer, 0, 4096)) > 0)
+				while ((read = s.Read(buffer, 0, 4096)) > 0)
 				{
-					Array.Resize(ref buffer, c);
-					total += c;
+					Array.Resize(ref buffer, read);
+					total += read;
 					chunks.Add(buffer);
 					buffer = new byte[4096];
 				}
@@ -87,19 +87,19 @@ namespace CalvoRio.Core.Networking
 				// check for null.
 				if (total > 0)
 				{
-					var b = new byte[total];
+					var bytes = new byte[total];
 
 					var offset = 0;
 
 					foreach (var chunk in chunks)
 					{
-						Array.Copy(chunk, 0, b, offset, chunk.Length);
+						Array.Copy(chunk, 0, bytes, offset, chunk.Length);
 						offset += chunk.Length;
 					}
 
 					// The MemoryStream wraps the assembled array directly and starts at position
 					// 0.
-					ms = new MemoryStream(b);
+					ms = new MemoryStream(bytes);
 				}
 			}
 
@@ -298,10 +298,10 @@ namespace CalvoRio.Core.Networking
 		/// that is not HttpStatusCode.OK.</returns>
 		public static XmlElement GetXml(this Uri uri, StringDictionary postParameters = null, string hostName = null, uint timeoutMs = 0)
 		{
-			var x = new XmlDocument();
+			var document = new XmlDocument();
 			// LoadXml throws on malformed content; it is not turned into a null result.
-			x.LoadXml(GetString(uri, null, postParameters, hostName, timeoutMs));
-			return x.DocumentElement;
+			document.LoadXml(GetString(uri, null, postParameters, hostName, timeoutMs));
+			return document.DocumentElement;
 		}
 
 		/// <summary>
