@@ -217,7 +217,7 @@ namespace CalvoRio.Core.Tests
         [Fact]
         public void ThreadRunnerStoppedFromDoWork()
         {
-            var capture = new JobTests.TraceCapture();
+            var capture = new AreaTests.TraceCapture();
             Trace.Listeners.Add(capture);
             try
             {

@@ -19,7 +19,7 @@ namespace CalvoRio.Core.Tests
     /// <summary>
     /// One test per area of Core, from app identity to logging, through Core's own code.
     /// </summary>
-    public class JobTests
+    public class AreaTests
     {
         /// <summary>
         /// Collects Trace output for the Log tests.
