@@ -32,7 +32,7 @@ namespace CalvoRio.Core.Tests
         }
 
         [Fact]
-        public void C1_LicenceTitleAndConfiguration()
+        public void LicenceTitleAndConfiguration()
         {
             Assert.Throws<ArgumentOutOfRangeException>(() => Constants.Initialize(LicenseTypes.None));
             Constants.Initialize(LicenseTypes.Free, "Test App");
@@ -46,7 +46,7 @@ namespace CalvoRio.Core.Tests
         }
 
         [Fact]
-        public void C2_Strings()
+        public void Strings()
         {
             Assert.True("-12.5".IsNumeric(true, true));
             Assert.False("2026-01-05".IsNumeric(true, true));
@@ -62,7 +62,7 @@ namespace CalvoRio.Core.Tests
         }
 
         [Fact]
-        public void C3_ConversionAndEnums()
+        public void ConversionAndEnums()
         {
             Assert.Equal(42, "42".ChangeDataType<int>());
             Assert.Equal("image/png", "photo.PNG".GetMimeType().GetMimeType());
@@ -73,7 +73,7 @@ namespace CalvoRio.Core.Tests
         }
 
         [Fact]
-        public void C4_NumbersAndUnits()
+        public void NumbersAndUnits()
         {
             Assert.Equal(304.8, 1000.0.FeetToMeters(), 3);
             Assert.Equal(180.0, Math.PI.RadiansToDegrees(), 6);
@@ -85,7 +85,7 @@ namespace CalvoRio.Core.Tests
         }
 
         [Fact]
-        public void C5_Collections()
+        public void Collections()
         {
             var list = new StringList { "b", "a" };
             Assert.False(list.AddEx("a"));
@@ -107,7 +107,7 @@ namespace CalvoRio.Core.Tests
         }
 
         [Fact]
-        public void C6_Xml()
+        public void Xml()
         {
             var xml = new Point { X = 5 }.ToXml();
             Assert.Equal("<Point><X>5</X></Point>", xml);
@@ -115,7 +115,7 @@ namespace CalvoRio.Core.Tests
         }
 
         [Fact]
-        public void C7_Hash()
+        public void HashOfText()
         {
             var hash = new Hash().FromString("abc");
             Assert.Equal("ba7816bf8f01cfea414140de5dae2223b00361a396177a9cb410ff61f20015ad", hash, ignoreCase: true);
@@ -124,7 +124,7 @@ namespace CalvoRio.Core.Tests
         }
 
         [Fact]
-        public void C8_ConfigurationFileRoundTrip()
+        public void ConfigurationFileRoundTrip()
         {
             var fileName = Path.GetTempFileName();
             try
@@ -141,7 +141,7 @@ namespace CalvoRio.Core.Tests
         }
 
         [Fact]
-        public void C9_ObjectPatterns()
+        public void ObjectPatterns()
         {
             var value = new ValueBase<int>(1);
             value.MakeReadOnly();
@@ -156,12 +156,12 @@ namespace CalvoRio.Core.Tests
         }
 
         [Fact]
-        public void C10_ThreadsAndTiming()
+        public void ThreadsAndTiming()
         {
             var runner = new ThreadRunner();
             var ran = new ManualResetEventSlim();
             runner.DoWork += r => ran.Set();
-            runner.Start("C10");
+            runner.Start("Timing");
             Assert.True(ran.Wait(5000));
             runner.Stop();
             Assert.False(runner.IsRunning);
@@ -178,28 +178,28 @@ namespace CalvoRio.Core.Tests
         }
 
         [Fact]
-        public void C11_LogFromWorkerThread()
+        public void LogFromWorkerThread()
         {
             var capture = new TraceCapture();
             Trace.Listeners.Add(capture);
             try
             {
                 var runner = new ThreadRunner();
-                runner.DoWork += r => throw new InvalidOperationException("C11 boom");
-                runner.Start("C11worker");
+                runner.DoWork += r => throw new InvalidOperationException("LogTest boom");
+                runner.Start("LogTestWorker");
                 var deadline = DateTime.Now.AddSeconds(5);
-                while (!capture.Lines.Any(l => l.Contains("C11 boom")) && DateTime.Now < deadline)
+                while (!capture.Lines.Any(l => l.Contains("LogTest boom")) && DateTime.Now < deadline)
                     Thread.Sleep(10);
                 runner.Stop();
-                Singleton<Log>.Instance.Debug("C11 {0} {1}", "bad format {", 2);
-                Singleton<Log>.Instance.Debug("C11 {5}", 1);
-                Singleton<Log>.Instance.Error("C11 error");
-                var lines = capture.Lines.Where(l => l.Contains("C11")).ToList();
-                Assert.Contains(lines, l => l.Contains("Error: The thread named C11worker ended with an exception.") && l.Contains("C11 boom"));
-                Assert.Contains(lines, l => l.Contains("Debug: Attempting to stop the thread named C11worker."));
-                Assert.Contains(lines, l => l.EndsWith("Debug: C11 bad format { 2"));
-                Assert.Contains(lines, l => l.EndsWith("Debug: C11 {5}"));
-                Assert.Contains(lines, l => l.EndsWith("Error: C11 error"));
+                Singleton<Log>.Instance.Debug("LogTest {0} {1}", "bad format {", 2);
+                Singleton<Log>.Instance.Debug("LogTest {5}", 1);
+                Singleton<Log>.Instance.Error("LogTest error");
+                var lines = capture.Lines.Where(l => l.Contains("LogTest")).ToList();
+                Assert.Contains(lines, l => l.Contains("Error: The thread named LogTestWorker ended with an exception.") && l.Contains("LogTest boom"));
+                Assert.Contains(lines, l => l.Contains("Debug: Attempting to stop the thread named LogTestWorker."));
+                Assert.Contains(lines, l => l.EndsWith("Debug: LogTest bad format { 2"));
+                Assert.Contains(lines, l => l.EndsWith("Debug: LogTest {5}"));
+                Assert.Contains(lines, l => l.EndsWith("Error: LogTest error"));
             }
             finally
             {

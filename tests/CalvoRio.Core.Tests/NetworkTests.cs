@@ -137,7 +137,7 @@ namespace CalvoRio.Core.Tests
         }
 
         [Fact]
-        public void C12_NetworkUtility()
+        public void NetworkUtilityAddressesPortsAndDnsServers()
         {
             Assert.Equal(IPAddress.Loopback, NetworkUtility.GetAddress("127.0.0.1", out var error));
             Assert.Null(error);
@@ -164,7 +164,7 @@ namespace CalvoRio.Core.Tests
         [Theory]
         [InlineData(false)]
         [InlineData(true)]
-        public void C13_SecureSocketConnectListenAcceptAndTls(bool tls)
+        public void SecureSocketConnectListenAcceptAndTls(bool tls)
         {
             var certificate = tls ? MakeCertificate() : null;
             Func<System.Net.Security.SslStream, X509Certificate, X509Chain, System.Net.Security.SslPolicyErrors, bool> trust =
@@ -209,7 +209,7 @@ namespace CalvoRio.Core.Tests
         }
 
         [Fact]
-        public void C13_TcpServerServesClientsAndLogs()
+        public void TcpServerServesClientsAndLogs()
         {
             var log = new StringWriter();
             var trace = new TextWriterTraceListener(log);
@@ -237,7 +237,7 @@ namespace CalvoRio.Core.Tests
         }
 
         [Fact]
-        public void C13_ConnectRefusedOrToOwnPortGivesNull()
+        public void ConnectRefusedOrToOwnPortGivesNull()
         {
             var log = new StringWriter();
             var trace = new TextWriterTraceListener(log);
@@ -260,7 +260,7 @@ namespace CalvoRio.Core.Tests
         }
 
         [Fact]
-        public void C14_WebUtilityExRequestsAndUpdatePackages()
+        public void WebUtilityExRequestsAndUpdatePackages()
         {
             var echo = new Uri(_server.Uri, "echo");
             var form = new StringDictionary { { "a", "1" }, { "b", "x y&" } };
@@ -299,7 +299,7 @@ namespace CalvoRio.Core.Tests
         [InlineData("refused", WebExceptionStatus.ConnectFailure)]
         [InlineData("slow", WebExceptionStatus.Timeout)]
         [InlineData("missing", WebExceptionStatus.ProtocolError)]
-        public void C14_FailedRequestsThrowWebException(string path, WebExceptionStatus status)
+        public void FailedRequestsThrowWebException(string path, WebExceptionStatus status)
         {
             var uri = path == "refused" ? new Uri($"http://127.0.0.1:{FreePort()}/") : new Uri(_server.Uri, path);
             var e = Assert.Throws<WebException>(() => WebUtilityEx.GetString(uri, timeoutMs: 500));
@@ -307,7 +307,7 @@ namespace CalvoRio.Core.Tests
         }
 
         [Fact]
-        public void C14_BadReleaseLineAbortsOnlyItsOwnPackage()
+        public void BadReleaseLineAbortsOnlyItsOwnPackage()
         {
             var good = File.ReadAllText(Path.Combine(LocalWebServer.Site, "Software/Releases.txt"));
             _server.Releases = "Other|x|2024-01-01|o.zip|1|ab|bad version\n\n" + good;

@@ -21,7 +21,7 @@ using Xunit;
 namespace CalvoRio.Core.Tests
 {
     /// <summary>
-    /// The rules and error paths the jobs rest on, and the mended slips.
+    /// The rules and error paths Core rests on, and cases it once handled wrongly.
     /// </summary>
     public class RuleTests
     {
