@@ -1,4 +1,4 @@
-// Stand-in for the aviation weather data server that WebServices (002_CalvoRioAviationCore) asks,
+// Stand-in for the aviation weather data server that WebServices (CalvoRio.Aviation.Core) asks,
 // answering on 127.0.0.1 from the made-up data files beside it (metars.txt, stations.txt).
 
 using System;

@@ -1,4 +1,4 @@
-// Stand-in for the maker's drawing library, written from its callers in 001 and 004.
+// Stand-in for the maker's drawing library, written from its callers in CalvoRio.Aviation.BuildLog and CalvoRio.WinForms.
 
 using System;
 using System.Drawing;
