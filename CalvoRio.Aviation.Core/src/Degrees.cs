@@ -49,7 +49,7 @@ namespace CalvoRio.Aviation.Core
 
 		public override string ToString()
 		{
-			return Value.ToWhole(0, false) + "°";
+			return Value.ToWhole(0, false) + Constants.DegreeSymbol;
 		}
 	}
 }
